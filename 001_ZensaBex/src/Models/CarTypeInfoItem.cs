@@ -1,5 +1,5 @@
 using ZensaBex.Helpers;
-using static ZensaBex.Models.CalveViaModels;
+using ZensaBex.Models.CalveViaModels;
 using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace ZensaBex.Models

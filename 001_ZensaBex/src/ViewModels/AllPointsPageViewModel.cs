@@ -128,8 +128,8 @@ namespace ZensaBex.ViewModels
             // The estimate uses the edited, unsaved list. OrderVM.Points changes only in
             // SavePoints.
             OrderVM.ReorderedPoints = Points.ToList();
-            Order order = OrderVM.CreateRequest("CALCULATE");
-            Order newOrder = await App.ApiService.CreateOrCalculate(App.User.Authorization, order, App.User.CityInfo.TaxiServiceId, true);
+            CreateOrCalculateRequest order = OrderVM.CreateRequest("CALCULATE");
+            CreateOrCalculateResponse newOrder = await App.ApiService.CreateOrCalculate(App.User.Authorization, order, App.User.CityInfo.TaxiServiceId, true);
             // Price shows the server's cost for the current unsaved points, not for the saved
             // order.
             Price = newOrder.Cost;

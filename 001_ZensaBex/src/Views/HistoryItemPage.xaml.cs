@@ -3,7 +3,7 @@ using ZensaBex.ViewModels;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ZensaBex.Models.CalveViaModels;
+using ZensaBex.Models.CalveViaModels;
 
 namespace ZensaBex.Views
 {

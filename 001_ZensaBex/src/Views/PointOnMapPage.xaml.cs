@@ -155,12 +155,12 @@ namespace ZensaBex.Views
                 // Otherwise the lookup goes to Google.
                 if (Settings.SettingsResult.GeoObject != null && Settings.SettingsResult.GeoObject.Local)
                 {
-                    Models.LocalModels.AddressResult[] res = await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, language, position.Longitude, position.Latitude);
+                    Models.CalveViaModels.PointsResponse res = await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, language, position.Longitude, position.Latitude);
                     foundPoints = Helpers.Helper.TransformLocalSearchResult(res, new Xamarin.Essentials.Location(position.Latitude, position.Longitude), true);
                 }
                 else
                 {
-                    Models.GoogleModels.GeoCodingResult res = await App.ApiService.GetGoogleResultsClosest(position.Latitude, position.Longitude, language);
+                    Models.GoogleModels.GoogleResult res = await App.ApiService.GetGoogleResultsClosest(position.Latitude, position.Longitude, language);
                     foundPoints = Helpers.Helper.TransformGoogleResult(res, true);
                 }
 
