@@ -1,5 +1,5 @@
 using Xamarin.CommunityToolkit.ObjectModel;
-using static ZensaBex.Models.CalveViaModels;
+using ZensaBex.Models.CalveViaModels;
 
 namespace ZensaBex.Models
 {
