@@ -23,8 +23,6 @@ namespace Xamarin.Forms.GoogleMaps
         public double Zoom { get; }
 
         public double Bearing { get; }
-
-        public override string ToString() => $"{Target} zoom {Zoom}";
     }
 
     /// <summary>

@@ -18,7 +18,5 @@ namespace Xamarin.Forms.GoogleMaps
         public double Latitude { get; }
 
         public double Longitude { get; }
-
-        public override string ToString() => $"{Latitude}, {Longitude}";
     }
 }

@@ -20,10 +20,10 @@ namespace Xamarin.CommunityToolkit.UI.Views
     public class Expander : View
     {
         public static readonly BindableProperty HeaderProperty =
-            BindableProperty.Create(nameof(Header), typeof(View), typeof(Expander), propertyChanged: OnChildChanged);
+            BindableProperty.Create(nameof(Header), typeof(View), typeof(Expander), propertyChanged: ChildView.Reparent);
 
         public static readonly BindableProperty ContentProperty =
-            BindableProperty.Create(nameof(Content), typeof(View), typeof(Expander), propertyChanged: OnChildChanged);
+            BindableProperty.Create(nameof(Content), typeof(View), typeof(Expander), propertyChanged: ChildView.Reparent);
 
         public static readonly BindableProperty IsExpandedProperty =
             BindableProperty.Create(nameof(IsExpanded), typeof(bool), typeof(Expander), false, BindingMode.TwoWay, propertyChanged: OnIsExpandedChanged);
@@ -94,18 +94,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
                 SetInheritedBindingContext(Header, BindingContext);
             if (Content != null)
                 SetInheritedBindingContext(Content, BindingContext);
-        }
-
-        static void OnChildChanged(BindableObject bindable, object oldValue, object newValue)
-        {
-            var expander = (Expander)bindable;
-            if (oldValue is View oldView)
-                oldView.Parent = null;
-            if (newValue is View newView)
-            {
-                newView.Parent = expander;
-                SetInheritedBindingContext(newView, expander.BindingContext);
-            }
         }
 
         static void OnIsExpandedChanged(BindableObject bindable, object oldValue, object newValue)

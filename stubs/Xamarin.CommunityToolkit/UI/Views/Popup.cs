@@ -13,7 +13,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
     public abstract class BasePopup : VisualElement
     {
         public static readonly BindableProperty ContentProperty =
-            BindableProperty.Create(nameof(Content), typeof(View), typeof(BasePopup), propertyChanged: OnContentChanged);
+            BindableProperty.Create(nameof(Content), typeof(View), typeof(BasePopup), propertyChanged: ChildView.Reparent);
 
         public View Content
         {
@@ -31,18 +31,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
             base.OnBindingContextChanged();
             if (Content != null)
                 SetInheritedBindingContext(Content, BindingContext);
-        }
-
-        static void OnContentChanged(BindableObject bindable, object oldValue, object newValue)
-        {
-            var popup = (BasePopup)bindable;
-            if (oldValue is View oldView)
-                oldView.Parent = null;
-            if (newValue is View newView)
-            {
-                newView.Parent = popup;
-                SetInheritedBindingContext(newView, popup.BindingContext);
-            }
         }
     }
 
