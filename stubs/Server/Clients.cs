@@ -21,6 +21,7 @@ namespace ZensaBex.Server
 
         readonly Dictionary<string, Client> clients = new();
         readonly Dictionary<string, (string Code, DateTime Until)> codes = new();
+        readonly Dictionary<string, string> sms = new();
         readonly Random random = new();
 
         /// <summary>
@@ -32,7 +33,7 @@ namespace ZensaBex.Server
         {
             lock (this)
             {
-                return codes.TryGetValue(Phone(phone), out var code) ? code.Code : null;
+                return sms.GetValueOrDefault(Phone(phone));
             }
         }
 
@@ -51,6 +52,7 @@ namespace ZensaBex.Server
                 }
                 var code = random.Next(0, 1000000).ToString("D6");
                 codes[phone] = (code, DateTime.Now.AddSeconds(CodeSeconds));
+                sms[phone] = code;
                 Console.WriteLine($"SMS to {phone}: {code}");
                 return 0;
             }
