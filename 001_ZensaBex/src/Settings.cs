@@ -17,6 +17,16 @@ namespace ZensaBex
 
         public static string ServerUrl;
 
+        /// <summary>
+        /// Base address of the taxi backend (ICalveViaApi); this machine's stand-in server by default.
+        /// </summary>
+        public static string TaxiServerUrl = "http://localhost:5080";
+
+        /// <summary>
+        /// Base address of the map web services (IGoogleApi).
+        /// </summary>
+        public static string MapsServerUrl = "http://localhost:5080/maps/api";
+
         public const string BaseLiqPayUrl = "https://www.liqpay.ua/api/";
 
         public const string GoogleMapsApiKeyAndroid = "YOUR_GOOGLE_MAPS_API_KEY_ANDROID";

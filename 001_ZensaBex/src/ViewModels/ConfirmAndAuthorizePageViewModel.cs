@@ -121,7 +121,7 @@ namespace ZensaBex.ViewModels
                             }
                             await Task.Delay(200);
                             // Replacing MainPage drops the whole current navigation stack.
-                            Application.Current.MainPage = new AppShell(isRegistering: true);
+                            Application.Current.MainPage = new AppShell(mainPage: true);
                         }
                     }
                     else

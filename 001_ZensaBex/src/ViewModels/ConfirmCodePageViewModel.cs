@@ -112,7 +112,7 @@ namespace ZensaBex.ViewModels
                             }
 
                             await Task.Delay(200);
-                            Application.Current.MainPage = new AppShell(isRegistering: true);
+                            Application.Current.MainPage = new AppShell(mainPage: true);
                         }
                         else
                         {

@@ -28,7 +28,7 @@ public partial class MainPage : ContentPage
 
         else
         {
-            if (MainVM.MainPageStatus == PageStatus.MapSelect)
+            if (MainVM.MainPageStatus == PageStatus.Initial)
             {
                 // Falls back to the map's current target when the event carries no position.
                 Position? mapPos = e?.Position.Target ?? map.CameraPosition.Target;
@@ -173,7 +173,7 @@ public partial class MainPage : ContentPage
             searchCts.Cancel();
         }
 
-        if (MainVM.MainPageStatus == PageStatus.MapSelect)
+        if (MainVM.MainPageStatus == PageStatus.Initial)
         {
             await bottomTab.FadeTo(0, 250, Easing.CubicOut);
         }
@@ -419,7 +419,7 @@ public partial class MainPage : ContentPage
             await map.AnimateCamera(CameraUpdateFactory.NewPositionZoom(map.CameraPosition.Target, map.CameraPosition.Zoom - 1), TimeSpan.FromSeconds(0.3));
         }
 
-        if (MainVM.MainPageStatus == PageStatus.MapSelect)
+        if (MainVM.MainPageStatus == PageStatus.Initial)
         {
             // Waits for the 0.3 s zoom animation before querying cars.
             await Task.Delay(300);
