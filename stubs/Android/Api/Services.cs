@@ -1,0 +1,149 @@
+// Stand-in for the Android services the Droid head's platform services call (location settings,
+// SMS broadcasts, the store's update check), written for this project; the phone answers them.
+using System;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Emulator;
+
+namespace Android.Content
+{
+    public class ActivityNotFoundException : Exception
+    {
+        public ActivityNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}
+
+namespace Android.Locations
+{
+    public class Location
+    {
+        public Location(string provider)
+        {
+            Provider = provider;
+        }
+
+        public string Provider { get; }
+
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+    }
+
+    public class LocationManager
+    {
+        public const string GpsProvider = "gps";
+        public const string NetworkProvider = "network";
+        /// <summary>Broadcast when location is turned on or off.</summary>
+        public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
+
+        public bool IsProviderEnabled(string provider)
+        {
+            return DeviceState.Current.GpsEnabled;
+        }
+
+        public bool IsLocationEnabled => DeviceState.Current.GpsEnabled;
+
+        public Location GetLastKnownLocation(string provider)
+        {
+            var device = DeviceState.Current;
+            return device.GpsEnabled ? new Location(provider) { Latitude = device.Latitude, Longitude = device.Longitude } : null;
+        }
+    }
+}
+
+namespace Android.Provider
+{
+    public static class Settings
+    {
+        /// <summary>StartActivity / StartActivityForResult with this action shows the phone's "turn on location?" dialog.</summary>
+        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+    }
+
+    public static class Telephony
+    {
+        public static class Sms
+        {
+            public static class Intents
+            {
+                public const string SmsReceivedAction = "android.provider.Telephony.SMS_RECEIVED";
+
+                public static Android.Telephony.SmsMessage[] GetMessagesFromIntent(Intent intent)
+                {
+                    return new[] { new Android.Telephony.SmsMessage(intent.GetStringExtra("address"), intent.GetStringExtra("body")) };
+                }
+            }
+        }
+    }
+}
+
+namespace Android.Telephony
+{
+    public class SmsMessage
+    {
+        internal SmsMessage(string originatingAddress, string messageBody)
+        {
+            OriginatingAddress = originatingAddress;
+            MessageBody = messageBody;
+        }
+
+        public string OriginatingAddress { get; }
+
+        public string MessageBody { get; }
+
+        public string DisplayMessageBody => MessageBody;
+    }
+}
+
+namespace Xamarin.Google.Android.Play.Core.AppUpdate
+{
+    public static class UpdateAvailability
+    {
+        public const int Unknown = 0;
+        public const int UpdateNotAvailable = 1;
+        public const int UpdateAvailable = 2;
+    }
+
+    public class AppUpdateInfo
+    {
+        private readonly int available;
+
+        internal AppUpdateInfo(int availableVersionCode)
+        {
+            available = availableVersionCode;
+        }
+
+        public int AvailableVersionCode()
+        {
+            return available;
+        }
+
+        /// <summary>The phone's store holds no newer version than the one installed.</summary>
+        public int UpdateAvailability()
+        {
+            return available > DeviceState.InstalledVersionCode ? Core.AppUpdate.UpdateAvailability.UpdateAvailable : Core.AppUpdate.UpdateAvailability.UpdateNotAvailable;
+        }
+    }
+
+    public interface IAppUpdateManager
+    {
+        Task<AppUpdateInfo> GetAppUpdateInfoAsync();
+    }
+
+    public static class AppUpdateManagerFactory
+    {
+        public static IAppUpdateManager Create(Context context)
+        {
+            return new StoreUpdateManager();
+        }
+
+        private class StoreUpdateManager : IAppUpdateManager
+        {
+            public Task<AppUpdateInfo> GetAppUpdateInfoAsync()
+            {
+                return Task.FromResult(new AppUpdateInfo(DeviceState.StoreVersionCode));
+            }
+        }
+    }
+}
