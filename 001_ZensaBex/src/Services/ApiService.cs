@@ -141,27 +141,29 @@ namespace ZensaBex.Services
         #region Push registration and payments
 
         /// <summary>
-        /// Registers this device's push token for the order's status notifications.
+        /// Registers this device's push token for the order's status notifications; a failure
+        /// throws, and the caller logs it.
         /// </summary>
         public Task StartFirebaseMessagingService(string serverUrl, int orderId, string name, string phone, string language) =>
-            Call(() => PostJson<BaseResponse>(serverUrl.TrimEnd('/') + "/push/register", new
+            PostJson<BaseResponse>(serverUrl + "/push/register", new
             {
-                Token = CrossFirebasePushNotification.Current.Token,
+                CrossFirebasePushNotification.Current.Token,
                 ServerId = Settings.FirebaseServerId,
                 OrderId = orderId,
                 Name = name,
                 Phone = phone,
                 Language = language
-            }), null);
+            });
 
         /// <summary>
-        /// Creates an AssetPayments card-check transaction; the answer carries its payment form.
+        /// Creates an AssetPayments card-check transaction at PaymentSettings.PaymentUrl; the
+        /// answer carries its payment form. GetTransactionInfo reads it back, with the card once paid.
         /// </summary>
         public Task<Asset.PaymentResponse> GetAssetPaymentsResponse() =>
             Call(() => PostJson<Asset.PaymentResponse>(PaymentSettings.PaymentUrl, new { PaymentSettings.Email }), null);
 
         public Task<Asset.TransactionInfo> GetTransactionInfo(string transactionId) =>
-            Call(() => httpClient.GetFromJsonAsync<Asset.TransactionInfo>(PaymentSettings.PaymentUrl.TrimEnd('/') + "/" + transactionId, JsonOptions), null);
+            Call(() => httpClient.GetFromJsonAsync<Asset.TransactionInfo>(PaymentSettings.PaymentUrl + "/" + transactionId, JsonOptions), null);
 
         public Task<LiqPayStatusResponse> GetLiqpayStatus(string data, string signature) =>
             Call(async () =>
