@@ -220,7 +220,7 @@ namespace Android.App
         /// <summary>What the device screen shows of the dialog; the last line holds its buttons.</summary>
         internal virtual void Describe(List<string> lines)
         {
-            lines.Add("dialog: " + Title);
+            lines.Add("dialog" + (string.IsNullOrEmpty(Title) ? string.Empty : ": " + Title));
         }
 
         internal virtual bool Tap(string text)

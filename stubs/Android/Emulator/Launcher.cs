@@ -38,8 +38,7 @@ namespace Android.Emulator
             }
             var phone = Phone.Launch(app, data, fresh, manifest);
             var output = new object();
-            string last = phone.Screen;
-            Print(output, last);
+            Print(output, phone.Do("screen"));
             bool running = true;
             var watcher = new Thread(() =>
             {
@@ -48,7 +47,7 @@ namespace Android.Emulator
                     Thread.Sleep(250);
                     try
                     {
-                        var changed = phone.Changed(ref last);
+                        var changed = phone.Changed();
                         if (changed != null && Volatile.Read(ref running))
                         {
                             Print(output, changed);
@@ -72,9 +71,7 @@ namespace Android.Emulator
                     }
                     try
                     {
-                        var screen = phone.Do(line);
-                        Interlocked.Exchange(ref last, screen);
-                        Print(output, screen);
+                        Print(output, phone.Do(line));
                         if (line.Trim() == "quit")
                         {
                             return 0;

@@ -19,6 +19,7 @@ namespace Android.Emulator
         private static readonly TimeSpan SettleCap = TimeSpan.FromSeconds(10);
         private readonly MainLoop loop;
         private readonly object gate = new object();
+        private string printed;
 
         private Phone(DeviceState device, MainLoop loop)
         {
@@ -96,34 +97,33 @@ namespace Android.Emulator
                         break;
                 }
                 Settle();
-                return Render(true).Text;
+                return printed = Render(true).Text;
             }
         }
 
         /// <summary>Ends the app and its main thread, and clears what the platform holds.</summary>
         public void Quit()
         {
-            if (DeviceState.Current == Device)
+            if (DeviceState.Current == Device && !Device.AppEnded)
             {
                 Device.Platform?.Unload();
+                Device.EndApp();
                 Reset();
             }
             loop.Quit();
         }
 
         /// <summary>The screen printed after a change that came by itself (timers, server answers), if it changed.</summary>
-        internal string Changed(ref string last)
+        internal string Changed()
         {
             lock (gate)
             {
                 var text = Render(false).Text;
-                if (text == last)
+                if (text == printed)
                 {
                     return null;
                 }
-                last = text;
-                Render(true);
-                return text;
+                return printed = Render(true).Text;
             }
         }
 
@@ -312,7 +312,7 @@ namespace Android.Emulator
         {
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic)?.Invoke(null, null);
             var implementations = (System.Collections.IDictionary)typeof(DependencyService).GetField("DependencyImplementations", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
-            foreach (var data in implementations?.Values.Cast<object>().ToList() ?? new List<object>())
+            foreach (var data in implementations?.Values.Cast<object>().Where(d => d != null).ToList() ?? new List<object>())
             {
                 data.GetType().GetProperty("GlobalInstance")?.SetValue(data, null);
             }

@@ -210,6 +210,14 @@ namespace Android.Emulator
             {
                 return;
             }
+            if (element is View view && !(view is Button || view is ImageButton || view is InputView) && Tappable(view) is Action tap)
+            {
+                var texts = view is Label tapped ? new List<string> { LabelText(tapped) } : Collapse(view);
+                var name = NameOf(view);
+                Line("[" + (texts.Count > 0 ? string.Join(" | ", texts) : name ?? view.GetType().Name) + "]");
+                AddTarget(tap, texts.Concat(new[] { string.Join(" | ", texts), name, view.GetType().Name }).ToArray());
+                return;
+            }
             switch (element)
             {
                 case Label label:
@@ -247,14 +255,6 @@ namespace Android.Emulator
                     }
                     Walk(swipe.Content);
                     return;
-            }
-            if (element is View view && Tappable(view) is Action tap)
-            {
-                var texts = Collapse(view);
-                var name = NameOf(view);
-                Line("[" + (texts.Count > 0 ? string.Join(" | ", texts) : name ?? view.GetType().Name) + "]");
-                AddTarget(tap, texts.Concat(new[] { string.Join(" | ", texts), name, view.GetType().Name }).ToArray());
-                return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
             {

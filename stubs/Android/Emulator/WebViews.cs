@@ -61,7 +61,8 @@ namespace Android.Emulator
                     return;
                 }
                 var attributes = Attributes(form.Groups[1].Value);
-                var action = new Uri(baseUrl != null ? new Uri(baseUrl) : null, attributes.GetValueOrDefault("action", baseUrl ?? string.Empty));
+                var target = attributes.GetValueOrDefault("action", baseUrl ?? string.Empty);
+                var action = baseUrl != null ? new Uri(new Uri(baseUrl), target) : new Uri(target);
                 var fields = Regex.Matches(form.Groups[2].Value, @"<input\b([^>]*)>", RegexOptions.IgnoreCase).Select(m => Attributes(m.Groups[1].Value))
                     .Where(a => a.ContainsKey("name")).Select(a => new KeyValuePair<string, string>(a["name"], a.GetValueOrDefault("value", string.Empty))).ToList();
                 HttpResponseMessage response;
