@@ -9,7 +9,8 @@ namespace ZensaBex.Helpers
     {
         /// <summary>
         /// A signed-in rider moves to the city and the app restarts on it; otherwise sign-up goes
-        /// on in that city.
+        /// on in that city. Both callers (the city list, and the main page when the rider is far
+        /// from the city: fromMainPage) end the same way.
         /// </summary>
         public static async Task UserCityCheck(City city, bool fromMainPage = false)
         {

@@ -7,7 +7,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
-using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using ZensaBex.Models;
 using ZensaBex.Models.CalveViaModels;
