@@ -1,0 +1,24 @@
+using System;
+using System.Globalization;
+using Xamarin.CommunityToolkit.Helpers;
+using Xamarin.Forms;
+using ZensaBex.Models;
+
+namespace ZensaBex.Converters
+{
+    /// <summary>
+    /// A Gender to its name in the chosen language (the Male, Female and Other texts).
+    /// </summary>
+    public class GenderNameConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return LocalizationResourceManager.Current[((Gender)value).ToString()];
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
