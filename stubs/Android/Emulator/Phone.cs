@@ -242,7 +242,7 @@ namespace Android.Emulator
                 dialog.Back();
                 return;
             }
-            if (screen.ClosePopup())
+            if (Emulator.Screen.ClosePopup())
             {
                 return;
             }

@@ -14,7 +14,7 @@ namespace Android.Emulator
 {
     internal sealed partial class Screen
     {
-        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> ItemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        private static readonly ConditionalWeakTable<Element, Dictionary<object, View>> ItemViews = new ConditionalWeakTable<Element, Dictionary<object, View>>();
         private static readonly Dictionary<Type, FieldInfo[]> Fields = new Dictionary<Type, FieldInfo[]>();
         private readonly Dictionary<object, string> names = new Dictionary<object, string>();
         private readonly PhonePlatform platform;
