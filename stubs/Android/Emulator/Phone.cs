@@ -192,7 +192,7 @@ namespace Android.Emulator
                 return;
             }
             var target = Find(screen.Targets, t => t.Keys, wanted) ?? throw new InvalidOperationException("Nothing to tap called '" + wanted + "' on the screen.");
-            target.Tap();
+            App(target.Tap);
         }
 
         private void Type(Screen screen, string rest)
@@ -215,11 +215,24 @@ namespace Android.Emulator
                 var input = Find(screen.Inputs, i => i.Keys, field, false);
                 if (input != null)
                 {
-                    input.Type(value);
+                    App(() => input.Type(value));
                     return;
                 }
             }
             throw new InvalidOperationException("Nothing to type into called '" + rest + "' on the screen.");
+        }
+
+        /// <summary>Runs the app's code for a touch; what it throws ends the app, as on a phone.</summary>
+        private void App(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                loop.Post(_ => System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e), null);
+            }
         }
 
         private static T Find<T>(List<T> items, Func<T, List<string>> keys, string wanted, bool partly = true) where T : class

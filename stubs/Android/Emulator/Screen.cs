@@ -119,20 +119,19 @@ namespace Android.Emulator
         }
 
         /// <summary>Lays the page out on the 360x640 screen, as the platform's layout pass does.</summary>
-        private void Layout(VisualElement element)
+        private void Layout(Page page)
         {
-            platform.RealiseTree(element);
-            if (element is Page page)
+            platform.RealiseTree(page);
+            page.Layout(new Rectangle(0, 0, PlatformServices.ScreenWidth, PlatformServices.ScreenHeight));
+            ForceLayout(page);
+        }
+
+        private static void ForceLayout(Element element)
+        {
+            (element as Layout)?.ForceLayout();
+            foreach (var child in ((IElementController)element).LogicalChildren)
             {
-                page.Layout(new Rectangle(0, 0, PlatformServices.ScreenWidth, PlatformServices.ScreenHeight));
-            }
-            if (element is Layout layout)
-            {
-                layout.ForceLayout();
-            }
-            foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>())
-            {
-                Layout(child);
+                ForceLayout(child);
             }
         }
 
@@ -189,7 +188,7 @@ namespace Android.Emulator
             double x = 0, y = 0;
             for (Element e = element; e is VisualElement v && !(e is Page); e = e.Parent)
             {
-                if (e != element && (e is ScrollView || e is ItemsView || e is ListView))
+                if (e != element && (e is ScrollView || e is ItemsView || e is ListView || e is Sharpnado.CollectionView.CollectionView))
                 {
                     return true;
                 }
