@@ -21,6 +21,7 @@ namespace Android.Emulator
         public const double DefaultLongitude = 49.8920;
         internal const int InstalledVersionCode = 1;
         internal const int StoreVersionCode = 1;
+        private static DeviceState current;
         private readonly HashSet<string> declared;
         private readonly string grantedFile;
 
@@ -37,7 +38,13 @@ namespace Android.Emulator
         }
 
         /// <summary>The phone the app runs on now.</summary>
-        public static DeviceState Current { get; internal set; }
+        public static DeviceState Current
+        {
+            get => current ?? throw new InvalidOperationException("No phone is on: start the app with Phone.Launch first.");
+            internal set => current = value;
+        }
+
+        internal static DeviceState Last => current;
 
         /// <summary>The app's private data folder (Preferences live here).</summary>
         public string DataFolder { get; }

@@ -56,8 +56,8 @@ namespace Android.Emulator
                 Directory.Delete(dataFolder, true);
             }
             Directory.CreateDirectory(dataFolder);
-            DeviceState.Current?.Platform?.Unload();
-            DeviceState.Current?.Loop.Quit();
+            DeviceState.Last?.Platform?.Unload();
+            DeviceState.Last?.Loop.Quit();
             Reset();
             var loop = new MainLoop();
             var device = new DeviceState(dataFolder, DeclaredPermissions(manifest ?? FindManifest(app)), loop);

@@ -77,6 +77,7 @@ namespace Android.Emulator
             }
             DrawPopups();
             var shell = platform?.Application.MainPage as Shell;
+            Name(shell);
             if (shell != null && shell.FlyoutIsPresented)
             {
                 lines.Add("flyout:");
@@ -96,7 +97,6 @@ namespace Android.Emulator
             if (page != null)
             {
                 Layout(page);
-                Name(shell);
                 lines.Add("page: " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? string.Empty : " \"" + page.Title + "\""));
                 indent++;
                 Walk(page);
