@@ -14,7 +14,7 @@ namespace Android.Emulator
 {
     internal sealed partial class Screen
     {
-        private static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> ItemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        private static readonly ConditionalWeakTable<Element, Dictionary<object, View>> ItemViews = new ConditionalWeakTable<Element, Dictionary<object, View>>();
         private static readonly Dictionary<Type, FieldInfo[]> Fields = new Dictionary<Type, FieldInfo[]>();
         private readonly Dictionary<object, string> names = new Dictionary<object, string>();
         private readonly PhonePlatform platform;
@@ -77,6 +77,7 @@ namespace Android.Emulator
             }
             DrawPopups();
             var shell = platform?.Application.MainPage as Shell;
+            Name(shell);
             if (shell != null && shell.FlyoutIsPresented)
             {
                 lines.Add("flyout:");
@@ -96,7 +97,6 @@ namespace Android.Emulator
             if (page != null)
             {
                 Layout(page);
-                Name(shell);
                 lines.Add("page: " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? string.Empty : " \"" + page.Title + "\""));
                 indent++;
                 Walk(page);
@@ -119,20 +119,19 @@ namespace Android.Emulator
         }
 
         /// <summary>Lays the page out on the 360x640 screen, as the platform's layout pass does.</summary>
-        private void Layout(VisualElement element)
+        private void Layout(Page page)
         {
-            platform.RealiseTree(element);
-            if (element is Page page)
+            platform.RealiseTree(page);
+            page.Layout(new Rectangle(0, 0, PlatformServices.ScreenWidth, PlatformServices.ScreenHeight));
+            ForceLayout(page);
+        }
+
+        private static void ForceLayout(Element element)
+        {
+            (element as Layout)?.ForceLayout();
+            foreach (var child in ((IElementController)element).LogicalChildren)
             {
-                page.Layout(new Rectangle(0, 0, PlatformServices.ScreenWidth, PlatformServices.ScreenHeight));
-            }
-            if (element is Layout layout)
-            {
-                layout.ForceLayout();
-            }
-            foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>())
-            {
-                Layout(child);
+                ForceLayout(child);
             }
         }
 
@@ -189,7 +188,7 @@ namespace Android.Emulator
             double x = 0, y = 0;
             for (Element e = element; e is VisualElement v && !(e is Page); e = e.Parent)
             {
-                if (e != element && (e is ScrollView || e is ItemsView || e is ListView))
+                if (e != element && (e is ScrollView || e is ItemsView || e is ListView || e is Sharpnado.CollectionView.CollectionView))
                 {
                     return true;
                 }
