@@ -11,6 +11,7 @@ using ZensaBex.Models;
 using static ZensaBex.Helpers.Helper;
 using ZensaBex.Views;
 using ZensaBex.Models.CalveViaModels;
+using Point = ZensaBex.Models.CalveViaModels.Point;
 
 namespace ZensaBex.ViewModels
 {

@@ -4,6 +4,7 @@ using ZensaBex.Models.CalveViaModels;
 using ZensaBex.Views;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
+using Point = ZensaBex.Models.CalveViaModels.Point;
 
 namespace ZensaBex.ViewModels
 {

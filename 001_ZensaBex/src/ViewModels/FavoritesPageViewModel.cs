@@ -9,6 +9,7 @@ using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
+using Point = ZensaBex.Models.CalveViaModels.Point;
 
 namespace ZensaBex.ViewModels
 {

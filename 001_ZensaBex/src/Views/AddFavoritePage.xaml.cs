@@ -8,6 +8,7 @@ using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Point = ZensaBex.Models.CalveViaModels.Point;
 
 namespace ZensaBex.Views
 {

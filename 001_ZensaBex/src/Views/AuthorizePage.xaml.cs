@@ -1,6 +1,5 @@
 using ZensaBex.Models;
 using ZensaBex.ViewModels;
-using ZensaBex.ViewModels.Base;
 using Refit;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

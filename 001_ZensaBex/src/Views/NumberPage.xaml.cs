@@ -10,6 +10,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FormsApp = Xamarin.Forms.Application;
+using Point = ZensaBex.Models.CalveViaModels.Point;
 
 namespace ZensaBex.Views
 {

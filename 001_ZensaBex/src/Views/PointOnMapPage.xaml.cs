@@ -1,5 +1,3 @@
-using ZensaBex.Components;
-using ZensaBex.Config;
 using ZensaBex.ViewModels;
 using Sharpnado.Shades;
 using System;
