@@ -1,16 +1,22 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using ZensaBex.Models;
+using ZensaBex.ViewModels;
+
 namespace ZensaBex.Views;
 
 public partial class FavoritesPage : ContentPage, IQueryAttributable
 {
 	public FavoritesPage()
 	{
-        BindingContext = new FavoritesIdViewModel();
+        BindingContext = new FavoritesPageViewModel();
         InitializeComponent();
 	}
 
     private void FavoriteTapped(FavoriteItem item)
     {
-        (BindingContext as FavoritesIdViewModel).Command.Execute(item);
+        (BindingContext as FavoritesPageViewModel).GoToAddFavoritePageTappedCommand.Execute(item);
     }
 
     void IQueryAttributable.ApplyQueryAttributes(IDictionary<string, string> query)
@@ -22,19 +28,18 @@ public partial class FavoritesPage : ContentPage, IQueryAttributable
 
         if (gotPage == "go")
         {
-            var favoritesIdViewModel = BindingContext as FavoritesIdViewModel;
+            var favoritesIdViewModel = BindingContext as FavoritesPageViewModel;
             var id = query["id"].ToString();
             if (lastPage == "AllPointsPage")
             {
                 // Coming from AllPointsPage puts the view model in edit mode for the point named
                 // by id rather than running the command.
-                favoritesIdViewModel.ID_IdentifierForIDVM = 1;
-                favoritesIdViewModel.Title_IdentifierForIDVM = id;
-                favoritesIdViewModel.EditedPoint = id;
+                favoritesIdViewModel.IsEditingMode = true;
+                favoritesIdViewModel.TempPoint = ((AppShell)Shell.Current).MainVM.OrderVM.Points.FirstOrDefault(p => p.Main == id);
             }
             else if (lastPage == "MainPage")
             {
-                favoritesIdViewModel.Command.Execute(id);
+                favoritesIdViewModel.GoToAddFavoritePageTappedCommand.Execute(favoritesIdViewModel.FavoriteItems.FirstOrDefault(x => x.Type == id));
             }
         }
     }
