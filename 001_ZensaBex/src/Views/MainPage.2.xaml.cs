@@ -1,12 +1,10 @@
 using Acr.UserDialogs;
 using ZensaBex.Controls;
 using ZensaBex.Helpers;
-using ZensaBex.Infrastructure;
 using ZensaBex.Models;
 using ZensaBex.Models.GoogleModels;
 using ZensaBex.Models.CalveViaModels;
 using ZensaBex.Services;
-using ZensaBex.Views.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -162,7 +160,7 @@ namespace ZensaBex.Views
                     MainVM.Distance = 0;
                     var position = new Position(userPoints[0].Latitude, userPoints[0].Longitude);
                     await map.MoveCamera(CameraUpdateFactory.NewPosition(position));
-                    var positionsBounds = Bounds.FromPositions(new List<Position> { position });
+                    var positionsBounds = Xamarin.Forms.GoogleMaps.Bounds.FromPositions(new List<Position> { position });
                     var northwest = positionsBounds.NorthWest;
                     var southwest = positionsBounds.SouthWest;
                     // The bounds are stretched by a third of their height downward and to twice
@@ -240,7 +238,7 @@ namespace ZensaBex.Views
                     // allPositions holds at least two entries here unless noPathCalculation used
                     // an empty saved polyline.
                     await map.MoveCamera(CameraUpdateFactory.NewPosition(new Position(allPositions[0].Latitude, allPositions[0].Longitude)));
-                    var positionsBounds = Bounds.FromPositions(allPositions);
+                    var positionsBounds = Xamarin.Forms.GoogleMaps.Bounds.FromPositions(allPositions);
                     var northwest = positionsBounds.NorthWest;
                     var southwest = positionsBounds.SouthWest;
                     CameraUpdate bounds = CameraUpdateFactory.NewBounds(new Bounds(

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using ZensaBex.ExceptionHandling;
 using ZensaBex.Helpers;
 using ZensaBex.Models;
 using ZensaBex.Models.CalveViaModels;

@@ -1,6 +1,17 @@
 using System.Diagnostics;
 using Acr.UserDialogs;
 using Sharpnado.CollectionView.Helpers;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.CommunityToolkit.Helpers;
+using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
+using ZensaBex.Models;
+using ZensaBex.Services;
 
 namespace ZensaBex.Views;
 
@@ -179,7 +190,7 @@ public partial class MainPage : ContentPage
         }
     }
 
-    private async Task PerformExpanderAnimations(object obj)
+    private async Task PerformExpanderAnimations(object obj = null)
     {
         if (obj is not Expander)
         {
@@ -193,7 +204,7 @@ public partial class MainPage : ContentPage
             showCarOrRouteBtn.IsVisible = false;
             // Padding is unbound while expanded so the map does not resize with the order tab; it
             // is rebound on collapse.
-            map.RemoveBinding(Map.PaddingProperty);
+            map.RemoveBinding(Xamarin.Forms.GoogleMaps.Map.PaddingProperty);
 
             await Task.WhenAll(
             orderInfoFrame.ColorTo(orderInfoFrame.BackgroundColor, Color.FromHex("#F7F7F7"), c => orderInfoFrame.BackgroundColor = c, 250),
@@ -209,7 +220,7 @@ public partial class MainPage : ContentPage
                 angleImg.RotateTo(0, 250));
 
             showCarOrRouteBtn.IsVisible = true;
-            map.SetBinding(Map.PaddingProperty, new Binding { Source = orderTab, Path = "Height", Converter = new Converters.ThicknessConverter() });
+            map.SetBinding(Xamarin.Forms.GoogleMaps.Map.PaddingProperty, new Binding { Source = orderTab, Path = "Height", Converter = new Converters.ThicknessConverter() });
         }
     }
 
@@ -673,7 +684,7 @@ public partial class MainPage : ContentPage
         }
         
         // Padding is unbound so the map does not follow the expanded car list.
-        map.RemoveBinding(Map.PaddingProperty);
+        map.RemoveBinding(Xamarin.Forms.GoogleMaps.Map.PaddingProperty);
         backgroundBox.IsVisible = true;
         phantomBox.IsVisible = false;
 

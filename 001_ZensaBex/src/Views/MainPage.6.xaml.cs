@@ -1,4 +1,3 @@
-using AppFramework.CustomViewModels;
 using ZensaBex.Helpers;
 using ZensaBex.Models;
 using ZensaBex.ViewModels;
@@ -12,11 +11,6 @@ namespace ZensaBex.Views
 {
     public partial class MainPage : ContentPage
     {
-        public MainPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateFavoriteItemTemplate()
         {
             return new DataTemplate(() =>

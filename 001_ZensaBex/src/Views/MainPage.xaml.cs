@@ -20,7 +20,6 @@ using Xamarin.CommunityToolkit.ObjectModel;
 using System.Net;
 using ZensaBex.ViewModels;
 using ZensaBex.Controls;
-using ZensaBex.Services.Response;
 using System.Resources;
 using Polly;
 
