@@ -17,8 +17,8 @@ namespace Android.Emulator
     public sealed class DeviceState
     {
         /// <summary>The central point of Baku, where the phone is until told otherwise.</summary>
-        public const double DefaultLatitude = 40.3777;
-        public const double DefaultLongitude = 49.8920;
+        public const double DefaultLatitude = 40.3727;
+        public const double DefaultLongitude = 49.8534;
         internal const int InstalledVersionCode = 1;
         internal const int StoreVersionCode = 1;
         private static DeviceState current;

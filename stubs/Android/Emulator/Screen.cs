@@ -174,6 +174,31 @@ namespace Android.Emulator
             return element != null && names.TryGetValue(element, out var name) ? name : null;
         }
 
+        /// <summary>
+        /// A button without text goes by its x:Name, else by the app's own control that holds it
+        /// (e.g. ForwardButton), else by its image's file name.
+        /// </summary>
+        private string Caption(View button, ImageSource image)
+        {
+            if (NameOf(button) is string name)
+            {
+                return name;
+            }
+            var page = button.Parent;
+            while (page != null && !(page is Page))
+            {
+                page = page.Parent;
+            }
+            for (Element e = button; page != null && e != page; e = e.Parent)
+            {
+                if (e.GetType().Assembly == page.GetType().Assembly)
+                {
+                    return e.GetType().Name;
+                }
+            }
+            return image is FileImageSource file ? System.IO.Path.GetFileNameWithoutExtension(file.File) : "button";
+        }
+
         private bool Visible(VisualElement element)
         {
             if (!element.IsVisible || element.Opacity <= 0 || element.HeightRequest == 0 || element.WidthRequest == 0)
@@ -227,12 +252,12 @@ namespace Android.Emulator
                     }
                     return;
                 case Button button:
-                    Line("[" + (button.Text ?? NameOf(button) ?? "button") + "]" + (button.IsEnabled ? string.Empty : " (disabled)"));
-                    AddTarget(button.IsEnabled ? () => { button.SendClicked(); Effects(button); } : null, button.Text, NameOf(button));
+                    Line("[" + (button.Text ?? Caption(button, button.ImageSource)) + "]" + (button.IsEnabled ? string.Empty : " (disabled)"));
+                    AddTarget(button.IsEnabled ? () => { button.SendClicked(); Effects(button); } : null, button.Text, Caption(button, button.ImageSource));
                     return;
                 case ImageButton imageButton:
-                    Line("[" + (NameOf(imageButton) ?? "image button") + "]");
-                    AddTarget(imageButton.IsEnabled ? () => imageButton.SendClicked() : null, NameOf(imageButton));
+                    Line("[" + Caption(imageButton, imageButton.Source) + "]");
+                    AddTarget(imageButton.IsEnabled ? () => imageButton.SendClicked() : null, Caption(imageButton, imageButton.Source));
                     return;
                 case InputView input:
                     DrawInput(input);
