@@ -21,10 +21,10 @@ public partial class FavoritesPage : ContentPage, IQueryAttributable
 
     void IQueryAttributable.ApplyQueryAttributes(IDictionary<string, string> query)
     {
-        // ApplyQueryAttributes reads "gotPage" and "lastPage" by indexer, so both keys must be
-        // present in every navigation query to this page; "id" is read only when gotPage is "go".
-        string gotPage = (string)query["gotPage"];
-        string lastPage = (string)query["lastPage"];
+        // Shell calls this on every push too, with an empty query, so a missing key reads as
+        // null; "id" is read only when gotPage is "go".
+        query.TryGetValue("gotPage", out string gotPage);
+        query.TryGetValue("lastPage", out string lastPage);
 
         if (gotPage == "go")
         {
