@@ -1,0 +1,34 @@
+using Xunit;
+
+namespace ZensaBex.Tests
+{
+    /// <summary>
+    /// The start: launched as the phone launches it, a new install asks for the phone number, a
+    /// signed-in one opens on the map.
+    /// </summary>
+    [Collection("server")]
+    public class StartTests
+    {
+        readonly ServerFixture fixture;
+
+        public StartTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void NewInstallSignsUpWithTheSmsCodeAndRestartsOnTheMap()
+        {
+            var phone = AppPhone.Launch("start");
+            Assert.Contains("page: PhonePage", phone.Screen);
+            phone.Quit();
+
+            AppPhone.SignedUp(fixture.Server, "start", "551110001").Quit();
+
+            phone = AppPhone.Launch("start", fresh: false);
+            Assert.Contains("page: MainPage", phone.Screen);
+            Assert.Contains("Aysel", phone.Screen);
+            phone.Quit();
+        }
+    }
+}
