@@ -22,7 +22,7 @@ namespace ZensaBex.Controls
                 int starValue = i;
                 var tap = new TapGestureRecognizer();
                 tap.Tapped += (sender, e) => SelectedStarValue = starValue;
-                var star = new Image { Source = "star2_24px.png", WidthRequest = 36, HeightRequest = 36 };
+                var star = new Image { Source = "star2_24px.png", WidthRequest = 36, HeightRequest = 36, AutomationId = "star" + starValue };
                 star.GestureRecognizers.Add(tap);
                 Children.Add(star);
             }

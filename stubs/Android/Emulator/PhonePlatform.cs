@@ -108,11 +108,27 @@ namespace Android.Emulator
             {
                 ((IVisualElementController)visual).IsPlatformEnabled = true;
                 visual.FocusChangeRequested += OnFocusChangeRequested;
+                if (visual is ScrollView scrollView)
+                {
+                    ((IScrollViewController)scrollView).ScrollToRequested += OnScrollToRequested;
+                }
             }
             if (element is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content && content.Page == null)
             {
                 RealiseTree(content.GetOrCreateContent());
             }
+        }
+
+        /// <summary>
+        /// A scroll ends at once where it was asked to: at the given position, or at the top of
+        /// the given element.
+        /// </summary>
+        private void OnScrollToRequested(object sender, ScrollToRequestedEventArgs args)
+        {
+            var controller = (IScrollViewController)sender;
+            var position = args.Mode == ScrollToMode.Element ? controller.GetScrollPositionForElement((VisualElement)args.Element, args.Position) : new Point(args.ScrollX, args.ScrollY);
+            controller.SetScrolledPosition(position.X, position.Y);
+            controller.SendScrollFinished();
         }
 
         private void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)

@@ -175,12 +175,12 @@ namespace Android.Emulator
         }
 
         /// <summary>
-        /// A button without text goes by its x:Name, else by the app's own control that holds it
+        /// A button without text goes by its x:Name or AutomationId, else by the app's own control that holds it
         /// (e.g. ForwardButton), else by its image's file name.
         /// </summary>
         private string Caption(View button, ImageSource image)
         {
-            if (NameOf(button) is string name)
+            if ((NameOf(button) ?? button.AutomationId) is string name)
             {
                 return name;
             }
@@ -237,7 +237,7 @@ namespace Android.Emulator
             if (element is View view && !(view is Button || view is ImageButton || view is InputView) && Tappable(view) is Action tap)
             {
                 var texts = view is Label tapped ? new List<string> { LabelText(tapped) } : Collapse(view);
-                var name = NameOf(view);
+                var name = NameOf(view) ?? view.AutomationId;
                 Line("[" + (texts.Count > 0 ? string.Join(" | ", texts) : name ?? view.GetType().Name) + "]");
                 AddTarget(tap, texts.Concat(new[] { string.Join(" | ", texts), name, view.GetType().Name }).ToArray());
                 return;
