@@ -12,8 +12,16 @@ namespace ZensaBex.Tests
     /// </summary>
     public static class AppPhone
     {
-        public static Phone Launch(string install, bool fresh = true) =>
-            Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        /// <summary>
+        /// A new process: the app's static rider and account-change flag start empty, as they
+        /// would on a phone, not as the last launch in this test process left them.
+        /// </summary>
+        public static Phone Launch(string install, bool fresh = true)
+        {
+            App.User = null;
+            App.IsChangingAccount = false;
+            return Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        }
 
         /// <summary>
         /// A new install signed up through PhonePage with the SMS code the server sent; the

@@ -7,13 +7,14 @@ using ZensaBex.Models;
 namespace ZensaBex.Converters
 {
     /// <summary>
-    /// A Gender to its name in the chosen language (the Male, Female and Other texts).
+    /// A Gender to its name in the chosen language (the Male, Female and Other texts); null
+    /// (a list item's template before its item is set) to null.
     /// </summary>
     public class GenderNameConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return LocalizationResourceManager.Current[((Gender)value).ToString()];
+            return value is Gender gender ? LocalizationResourceManager.Current[gender.ToString()] : null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

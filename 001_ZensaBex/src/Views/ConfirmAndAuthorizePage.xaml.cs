@@ -14,10 +14,10 @@ namespace ZensaBex.Views
             InitializeComponent();
             BindingContext = new ConfirmAndAuthorizePageViewModel(tempCity, phone, isChangingPassword);
 
-            // Drops the first three characters of phone, then inserts spaces for grouping; each
-            // Insert index counts the spaces already added. A phone shorter than six characters
+            // Drops the first four characters of phone (+994), then inserts spaces for grouping; each
+            // Insert index counts the spaces already added. A phone shorter than eleven characters
             // throws here.
-            phoneLabel.Text = phone.Remove(0, 3).Insert(3, " ").Insert(7," ").Insert(10," ");
+            phoneLabel.Text = phone.Remove(0, 4).Insert(2, " ").Insert(6, " ").Insert(9, " ");
 
             if(isChangingPassword)
             {

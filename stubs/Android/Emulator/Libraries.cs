@@ -77,6 +77,7 @@ namespace Android.Emulator
                 }
                 indent--;
                 interactive = false;
+                AwaitsUser = true;
             }
         }
 

@@ -27,15 +27,18 @@ namespace Android.Emulator
 
         public bool IsMainThread => Thread.CurrentThread == thread;
 
-        /// <summary>Nothing queued, nothing due, no async-void operation running, no timer about to fire for the first time.</summary>
-        public bool Idle
+        /// <summary>Quiet and no async-void operation running.</summary>
+        public bool Idle => Quiet && Volatile.Read(ref operations) == 0;
+
+        /// <summary>Nothing queued, nothing due, no timer about to fire for the first time (an async-void operation may wait, e.g. on a dialog).</summary>
+        public bool Quiet
         {
             get
             {
                 lock (gate)
                 {
                     var soon = DateTime.UtcNow.AddSeconds(1.5);
-                    return queue.Count == 0 && Volatile.Read(ref operations) == 0 && !timers.Exists(t => t.Due <= DateTime.UtcNow || (!t.Fired && t.Due <= soon));
+                    return queue.Count == 0 && !timers.Exists(t => t.Due <= DateTime.UtcNow || (!t.Fired && t.Due <= soon));
                 }
             }
         }

@@ -298,7 +298,7 @@ namespace Android.Emulator
             }
         }
 
-        /// <summary>Lets the main loop run until it is idle and the screen has not changed for 300 ms (at most 10 s).</summary>
+        /// <summary>Lets the main loop run until it is idle (or quiet under a dialog or popup that waits for the user) and the screen has not changed for 300 ms (at most 10 s).</summary>
         private void Settle()
         {
             var deadline = DateTime.UtcNow + SettleCap;
@@ -307,13 +307,13 @@ namespace Android.Emulator
             while (DateTime.UtcNow < deadline && !Device.AppEnded)
             {
                 Thread.Sleep(50);
-                var text = Render(false).Text;
-                if (text != last)
+                var screen = Render(false);
+                if (screen.Text != last)
                 {
-                    last = text;
+                    last = screen.Text;
                     stable = DateTime.UtcNow;
                 }
-                else if (loop.Idle && DateTime.UtcNow - stable >= TimeSpan.FromMilliseconds(300))
+                else if ((loop.Idle || screen.AwaitsUser && loop.Quiet) && DateTime.UtcNow - stable >= TimeSpan.FromMilliseconds(300))
                 {
                     return;
                 }

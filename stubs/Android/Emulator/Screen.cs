@@ -37,6 +37,9 @@ namespace Android.Emulator
 
         public List<Dialog> TopDialog { get; } = new List<Dialog>();
 
+        /// <summary>A modal dialog or a popup is shown: the app waits for the user.</summary>
+        public bool AwaitsUser { get; private set; }
+
         public static bool Matches(string text, string wanted)
         {
             return text != null && string.Equals(text.Trim(), wanted.Trim(), StringComparison.OrdinalIgnoreCase);
@@ -69,6 +72,7 @@ namespace Android.Emulator
             foreach (var dialog in device.Dialogs.Where(d => d.Modal).Reverse().ToList())
             {
                 dialog.Describe(lines);
+                AwaitsUser = true;
                 if (interactive)
                 {
                     TopDialog.Add(dialog);
