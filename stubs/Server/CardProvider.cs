@@ -30,17 +30,17 @@ namespace ZensaBex.Server
         readonly Dictionary<string, Transaction> transactions = new();
         bool approveAll;
 
-        public void SetPaid(string transactionId)
+        public void SetPaid(string transactionId, bool paid)
         {
             lock (this)
             {
                 if (transactionId == null)
                 {
-                    approveAll = true;
+                    approveAll = paid;
                 }
                 else
                 {
-                    transactions[transactionId].Approved = true;
+                    transactions[transactionId].Approved = paid;
                 }
             }
         }

@@ -62,10 +62,10 @@ namespace ZensaBex.Server
         public static string LastCode(this WebApplication app, string phone) => app.Services.GetRequiredService<Clients>().LastCode(phone);
 
         /// <summary>
-        /// Makes the card provider accept a submitted form: that transaction's, or with no id every
-        /// transaction's. Only tests call this; no HTTP path reaches it.
+        /// Makes the card provider accept a submitted form (paid false: decline it again): that
+        /// transaction's, or with no id every transaction's. Only tests call this; no HTTP path reaches it.
         /// </summary>
-        public static void SetPaid(this WebApplication app, string transactionId = null) => app.Services.GetRequiredService<CardProvider>().SetPaid(transactionId);
+        public static void SetPaid(this WebApplication app, string transactionId = null, bool paid = true) => app.Services.GetRequiredService<CardProvider>().SetPaid(transactionId, paid);
 
         /// <summary>
         /// This server's own address as the caller sees it.

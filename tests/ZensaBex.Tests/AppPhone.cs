@@ -12,8 +12,12 @@ namespace ZensaBex.Tests
     /// </summary>
     public static class AppPhone
     {
-        public static Phone Launch(string install, bool fresh = true) =>
-            Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        public static Phone Launch(string install, bool fresh = true)
+        {
+            // A new process holds no rider from the last run: the app reads the signed-in one from its data.
+            App.User = null;
+            return Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        }
 
         /// <summary>
         /// A new install signed up through PhonePage with the SMS code the server sent; the

@@ -272,7 +272,8 @@ namespace Android.Emulator
                     DrawItemsView(items);
                     return;
                 case SwipeView swipe:
-                    foreach (var item in swipe.LeftItems.Concat(swipe.RightItems).OfType<SwipeItem>())
+                    // A disabled swipe view does not swipe open.
+                    foreach (var item in swipe.LeftItems.Concat(swipe.RightItems).OfType<SwipeItem>().Where(i => swipe.IsEnabled))
                     {
                         Line("[" + item.Text + "] (swipe)");
                         AddTarget(() => ((IMenuItemController)item).Activate(), item.Text);
@@ -386,6 +387,11 @@ namespace Android.Emulator
             {
                 if (items.EmptyView is View empty)
                 {
+                    // The platform makes the empty view a child of the list: it binds to the list's context.
+                    if (empty.Parent == null)
+                    {
+                        items.AddLogicalChild(empty);
+                    }
                     Walk(empty);
                 }
                 else
@@ -457,6 +463,11 @@ namespace Android.Emulator
             var keys = new List<string> { "#" + index, name + "#" + index };
             // A tap on the item is a tap on what fills it, if that alone is tappable.
             var inner = targets.Skip(from).ToList();
+            // "<text> #index" taps that thing within this item (e.g. a swipe item of one row).
+            foreach (var target in inner)
+            {
+                target.Keys.AddRange(target.Keys.Select(k => k + " #" + index).ToList());
+            }
             if (inner.Count == 1)
             {
                 inner[0].Keys.AddRange(keys);
