@@ -63,7 +63,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void HistoryShowsTheRideAndRepeatsIt()
         {
-            var phone = AppPhone.SignedUp(fixture.Server, "history", "552220001");
+            var phone = AppPhone.SignedUp(fixture.Server, "history", "553330001");
             phone = Ride(phone, "history");
             phone.Do("menu");
 
@@ -82,7 +82,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void FavouritesSetHomeAndWorkAddAPlaceAndRemoveIt()
         {
-            var phone = AppPhone.SignedUp(fixture.Server, "favourites", "552220002");
+            var phone = AppPhone.SignedUp(fixture.Server, "favourites", "553330002");
             phone.Do("menu");
             phone.Do("tap Favorites");
             phone.Do("tap Home");
@@ -114,7 +114,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void QuickPickedWorkOrFavouritePricesTheRoute()
         {
-            var phone = AppPhone.SignedUp(fixture.Server, "quickpick", "552220003");
+            var phone = AppPhone.SignedUp(fixture.Server, "quickpick", "553330003");
             Assert.Contains("page: FavoritesPage", phone.Do("tap Work"));
             phone.Do("tap Work");
             phone.Do("type searchEntry Flame");
@@ -136,7 +136,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void BonusesFromARidePayPartOfTheNext()
         {
-            var phone = AppPhone.SignedUp(fixture.Server, "bonus", "552220004");
+            var phone = AppPhone.SignedUp(fixture.Server, "bonus", "553330004");
             phone = Ride(phone, "bonus");
             Route(phone, "Opera və Balet Teatrı");
 
@@ -149,7 +149,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void AddedCardIsShownAndChosenForTheNextOrder()
         {
-            var phone = OnPayments("addcard", "552220005");
+            var phone = OnPayments("addcard", "553330005");
 
             var cards = AddCard(phone, true);
             Assert.Contains("#1 [Remove] (swipe) | Visa xxxx 78", cards);
@@ -162,7 +162,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void SavedCardIsChosenAndRemovedBackToCash()
         {
-            var phone = OnPayments("removecard", "552220006");
+            var phone = OnPayments("removecard", "553330006");
             AddCard(phone, true);
             phone.Do("tap Cash");
             phone.Do("tap ForwardButton");
@@ -180,7 +180,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void UnpaidCardFormFailsAndAddsNothing()
         {
-            var phone = OnPayments("unpaid", "552220007");
+            var phone = OnPayments("unpaid", "553330007");
 
             var screen = AddCard(phone, false);
             Assert.Contains("page: PaymentsPage", screen);
@@ -192,7 +192,7 @@ namespace ZensaBex.Tests
         [Fact]
         public void HistoryIsEmptyAtFirstAndAnOrderWithNoCarIsCancelled()
         {
-            var phone = AppPhone.SignedUp(fixture.Server, "nocar", "552220008");
+            var phone = AppPhone.SignedUp(fixture.Server, "nocar", "553330008");
             phone.Do("menu");
             Assert.Contains("Nothing here yet", phone.Do("tap Order history"));
             phone.Do("back");
