@@ -70,13 +70,24 @@ namespace ZensaBex.Server
 
         readonly Dictionary<int, Order> orders = new();
         readonly CardProvider cards;
-        readonly TimeSpan step;
+        TimeSpan step;
         int lastId = 1000;
 
         public Orders(CardProvider cards, TimeSpan step)
         {
             this.cards = cards;
             this.step = step;
+        }
+
+        /// <summary>
+        /// Sets how long a stage takes from now on, as the step option does at the start.
+        /// </summary>
+        public void SetStep(TimeSpan value)
+        {
+            lock (this)
+            {
+                step = value;
+            }
         }
 
         /// <summary>

@@ -68,6 +68,12 @@ namespace ZensaBex.Server
         public static void SetPaid(this WebApplication app, string transactionId = null) => app.Services.GetRequiredService<CardProvider>().SetPaid(transactionId);
 
         /// <summary>
+        /// Sets how long the stand-in drivers take a stage from now on, as --step does at the start.
+        /// Only tests call this; no HTTP path reaches it.
+        /// </summary>
+        public static void SetStep(this WebApplication app, double seconds) => app.Services.GetRequiredService<Orders>().SetStep(TimeSpan.FromSeconds(seconds));
+
+        /// <summary>
         /// This server's own address as the caller sees it.
         /// </summary>
         internal static string Self(HttpRequest request) => $"{request.Scheme}://{request.Host}";

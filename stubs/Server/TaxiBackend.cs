@@ -61,7 +61,7 @@ namespace ZensaBex.Server
                 return client == null ? Fail(error) : new { Success = true, Points = orders.Popular(client.Phone) };
             });
 
-            api.MapPost("/order.cgi", ([FromHeader] string authorization, OrderRequest request, Clients clients, Orders orders) =>
+            api.MapPost("/order.cgi", ([FromHeader] string authorization, OrderRequest request, Clients clients, Orders orders, Places places) =>
             {
                 var client = clients.Authorize(authorization, out var error);
                 if (client == null)
@@ -73,7 +73,11 @@ namespace ZensaBex.Server
                     case "CALCULATE":
                         return new { Success = true, orders.Price(client.Phone, request.Data.Deserialize<ClientData>(json)).Cost };
                     case "CREATE":
-                        error = orders.Create(client.Phone, request.Data.Deserialize<ClientData>(json), out var order);
+                        // A point sent by its coordinates alone (a map-service place) is stored with the address there.
+                        var data = request.Data.Deserialize<ClientData>(json);
+                        data = data with { Points = data.Points?.Select(p => p.ObjectName != null || p.StreetName != null || p.SettlementName != null ? p
+                            : places.Nearest(p.Latitude, p.Longitude, 200).Select(n => n.ToPoint() with { Latitude = p.Latitude, Longitude = p.Longitude }).FirstOrDefault() ?? p).ToArray() };
+                        error = orders.Create(client.Phone, data, out var order);
                         return error != 0 ? Fail(error) : new { Success = true, order.Id, order.Cost, FindCarDelay = Orders.FindCarDelay(order), orders.CarTimeout };
                 }
                 var found = orders.Get(client.Phone, request.Data.Deserialize<StatusData>(json).Id);

@@ -12,8 +12,12 @@ namespace ZensaBex.Tests
     /// </summary>
     public static class AppPhone
     {
-        public static Phone Launch(string install, bool fresh = true) =>
-            Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        public static Phone Launch(string install, bool fresh = true)
+        {
+            // A launch is a new process: no rider is left in the app's memory from the last one.
+            App.User = null;
+            return Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+        }
 
         /// <summary>
         /// A new install signed up through PhonePage with the SMS code the server sent; the

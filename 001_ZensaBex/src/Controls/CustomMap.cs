@@ -43,8 +43,12 @@ namespace ZensaBex.Controls
                 ScreenPoint world = Project(new Position(point.Latitude, point.Longitude));
                 return new ScreenPoint(SizePosition.X / 2 + (world.X - center.X) * worldSize, SizePosition.Y / 2 + (world.Y - center.Y) * worldSize);
             }).ToList();
-            StartPosition = screenPoints[0];
-            EndPosition = screenPoints[screenPoints.Count - 1];
+            // With no points (the order was just reset) the last positions stay.
+            if (screenPoints.Count > 0)
+            {
+                StartPosition = screenPoints[0];
+                EndPosition = screenPoints[screenPoints.Count - 1];
+            }
             return screenPoints;
         }
 

@@ -128,7 +128,7 @@ namespace ZensaBex.ViewModels
             // The estimate uses the edited, unsaved list. OrderVM.Points changes only in
             // SavePoints.
             OrderVM.ReorderedPoints = Points.ToList();
-            CreateOrCalculateRequest order = OrderVM.CreateRequest("CALCULATE");
+            CreateOrCalculateRequest order = OrderVM.CreateRequest("CALCULATE", true);
             CreateOrCalculateResponse newOrder = await App.ApiService.CreateOrCalculate(App.User.Authorization, order, App.User.CityInfo.TaxiServiceId, true);
             // Price shows the server's cost for the current unsaved points, not for the saved
             // order.

@@ -57,8 +57,8 @@ namespace ZensaBex.ViewModels
             // Request failures are swallowed inside, so navigation happens whether or not the
             // reason was delivered.
             await SendReasonRequest();
-            // From the alerts, the app returns to the root; from the main page it goes back one
-            // page. Other sources do not navigate.
+            // From the alerts and the order pages, the app returns to the root; from the main page
+            // it goes back one page.
             switch (_pageSource)
             {
                 case CancellationPageSource.Main:
@@ -66,6 +66,8 @@ namespace ZensaBex.ViewModels
                     break;
                 case CancellationPageSource.CarArrivedAlert:
                 case CancellationPageSource.OnTheWayAlert:
+                case CancellationPageSource.HistoryItem:
+                case CancellationPageSource.OrderInfo:
                     await Shell.Current.Navigation.PopToRootAsync();
                     break;
             }

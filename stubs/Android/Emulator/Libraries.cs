@@ -16,6 +16,7 @@ namespace Android.Emulator
     internal sealed partial class Screen
     {
         private Map map;
+        private SharpnadoList reorderable;
 
         public static void ResetLibraries()
         {
@@ -50,6 +51,10 @@ namespace Android.Emulator
                     }
                     return true;
                 case SharpnadoList list:
+                    if (interactive && list.EnableDragAndDrop)
+                    {
+                        reorderable = reorderable ?? list;
+                    }
                     var views = ItemViews.GetOrCreateValue(list);
                     var items = list.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     for (int i = 0; i < items.Count; i++)
@@ -109,6 +114,13 @@ namespace Android.Emulator
             map.SendCameraMoving(position);
             map.SendCameraIdled(position);
             return true;
+        }
+
+        /// <summary>Drags item #from of the shown reorderable list and drops it at #to, as a finger does.</summary>
+        public bool DragItem(int from, int to)
+        {
+            reorderable?.MoveItem(from, to);
+            return reorderable != null;
         }
 
         /// <summary>The back key on a popup dismisses it lightly (no result).</summary>

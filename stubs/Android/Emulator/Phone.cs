@@ -154,6 +154,13 @@ namespace Android.Emulator
                         throw new InvalidOperationException("No map on the screen.");
                     }
                     break;
+                case "drag":
+                    var places = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => int.Parse(p.TrimStart('#'), CultureInfo.InvariantCulture)).ToArray();
+                    if (!screen.DragItem(places[0], places[1]))
+                    {
+                        throw new InvalidOperationException("No list to reorder on the screen.");
+                    }
+                    break;
                 case "gps":
                     if (rest == "off")
                     {
@@ -171,7 +178,7 @@ namespace Android.Emulator
                     Device.ReceiveSms("ZensaBex", rest);
                     break;
                 default:
-                    throw new ArgumentException("Unknown command: " + verb + " (commands: screen, tap, type, back, menu, map, gps, sms, wait, quit)");
+                    throw new ArgumentException("Unknown command: " + verb + " (commands: screen, tap, type, back, menu, map, drag, gps, sms, wait, quit)");
             }
         }
 
@@ -298,7 +305,10 @@ namespace Android.Emulator
             }
         }
 
-        /// <summary>Lets the main loop run until it is idle and the screen has not changed for 300 ms (at most 10 s).</summary>
+        /// <summary>
+        /// Lets the main loop run until it is idle, or waits for the user's answer to a dialog, and the
+        /// screen has not changed for 300 ms (at most 10 s).
+        /// </summary>
         private void Settle()
         {
             var deadline = DateTime.UtcNow + SettleCap;
@@ -313,7 +323,7 @@ namespace Android.Emulator
                     last = text;
                     stable = DateTime.UtcNow;
                 }
-                else if (loop.Idle && DateTime.UtcNow - stable >= TimeSpan.FromMilliseconds(300))
+                else if ((loop.Idle || loop.Invoke(() => Device.Dialogs.Exists(d => d.Modal))) && DateTime.UtcNow - stable >= TimeSpan.FromMilliseconds(300))
                 {
                     return;
                 }

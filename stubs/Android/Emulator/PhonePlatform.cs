@@ -112,6 +112,11 @@ namespace Android.Emulator
                 {
                     ((IScrollViewController)scrollView).ScrollToRequested += OnScrollToRequested;
                 }
+                if (visual is Xamarin.Forms.GoogleMaps.Map map)
+                {
+                    // Once loaded, the map reports its camera idle where it starts, as Android's map does.
+                    Device.BeginInvokeOnMainThread(() => map.SendCameraIdled(map.CameraPosition));
+                }
             }
             if (element is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content && content.Page == null)
             {

@@ -22,6 +22,7 @@ namespace Android.Emulator
         private List<Target> targets = new List<Target>();
         private bool interactive = true;
         private int indent;
+        private int inItem;
 
         private Screen(PhonePlatform platform)
         {
@@ -262,6 +263,10 @@ namespace Android.Emulator
                 case InputView input:
                     DrawInput(input);
                     return;
+                case Image image when inItem > 0 && image.IsSet(VisualElement.IsVisibleProperty) && image.Source is FileImageSource file:
+                    // An image that a list item shows or hides (a check mark) is part of what it says.
+                    Line(System.IO.Path.GetFileNameWithoutExtension(file.File));
+                    return;
                 case WebView web:
                     DrawWebView(web);
                     return;
@@ -386,6 +391,11 @@ namespace Android.Emulator
             {
                 if (items.EmptyView is View empty)
                 {
+                    // Shown under the list, the empty view binds to what the list binds to.
+                    if (empty.Parent == null)
+                    {
+                        items.AddLogicalChild(empty);
+                    }
                     Walk(empty);
                 }
                 else
@@ -440,7 +450,9 @@ namespace Android.Emulator
             var outerIndent = indent;
             lines = new List<string>();
             indent = 0;
+            inItem++;
             Walk(view);
+            inItem--;
             var inner = lines;
             lines = outer;
             indent = outerIndent;
