@@ -154,6 +154,13 @@ namespace Android.Emulator
                         throw new InvalidOperationException("No map on the screen.");
                     }
                     break;
+                case "drag":
+                    var places = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => int.Parse(p.TrimStart('#'), CultureInfo.InvariantCulture)).ToArray();
+                    if (!screen.DragItem(places[0], places[1]))
+                    {
+                        throw new InvalidOperationException("No list to reorder on the screen.");
+                    }
+                    break;
                 case "gps":
                     if (rest == "off")
                     {
@@ -171,7 +178,7 @@ namespace Android.Emulator
                     Device.ReceiveSms("ZensaBex", rest);
                     break;
                 default:
-                    throw new ArgumentException("Unknown command: " + verb + " (commands: screen, tap, type, back, menu, map, gps, sms, wait, quit)");
+                    throw new ArgumentException("Unknown command: " + verb + " (commands: screen, tap, type, back, menu, map, drag, gps, sms, wait, quit)");
             }
         }
 
