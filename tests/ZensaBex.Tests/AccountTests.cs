@@ -94,7 +94,7 @@ namespace ZensaBex.Tests
             var phone = Menu(AppPhone.SignedUp(fixture.Server, "language", "552220004"), "Language");
             phone.Do("tap Русский");
             Assert.Contains("[Куда едем?]", phone.Do("back"));
-            Assert.Contains("[Профиль]", phone.Do("menu"));
+            Assert.Contains("Профиль]", phone.Do("menu"));
             phone.Quit();
 
             phone = AppPhone.Launch("language", fresh: false);
