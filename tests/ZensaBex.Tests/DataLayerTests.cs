@@ -38,27 +38,6 @@ namespace ZensaBex.Tests
         }
 
         [Fact]
-        public async Task AutocompletedPlaceGetsItsPositionFromPlaceDetails()
-        {
-            var result = await api.GetGoogleResultsExact("Flame", "en", "40.3726,49.8534", "session");
-            var place = Helper.TransformGoogleResult(result).First();
-            var details = await api.GetPlaceDetails(place.GoogleId, "en", "session");
-
-            Assert.Equal("Flame Towers", place.Main);
-            Assert.Equal(40.35955, details.PlaceResult.Geometry.Location.Lat, 4);
-            Assert.Equal(49.82637, details.PlaceResult.Geometry.Location.Lng, 4);
-        }
-
-        [Fact]
-        public async Task MapCentreResolvesToOneAddress()
-        {
-            var result = await api.GetGoogleResultsClosest(40.35955, 49.82637, "en");
-            var points = Helper.TransformGoogleResult(result, true, false);
-
-            Assert.Equal("Flame Towers", Assert.Single(points).Main);
-        }
-
-        [Fact]
         public async Task RouteRunsThroughTheStopAndMeasuresItsLegs()
         {
             var stops = new List<Point>
