@@ -18,17 +18,10 @@ namespace Xamarin.Essentials
 
     public static class Clipboard
     {
-        public static bool HasText => !string.IsNullOrEmpty(DeviceState.Current.Clipboard);
-
         public static Task SetTextAsync(string text)
         {
             DeviceState.Current.Copy(text);
             return Task.CompletedTask;
-        }
-
-        public static Task<string> GetTextAsync()
-        {
-            return Task.FromResult(DeviceState.Current.Clipboard);
         }
     }
 

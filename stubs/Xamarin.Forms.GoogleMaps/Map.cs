@@ -125,8 +125,6 @@ namespace Xamarin.Forms.GoogleMaps
             CameraIdled?.Invoke(this, new CameraIdledEventArgs(position));
         }
 
-        public void SendMapClicked(Position point) => MapClicked?.Invoke(this, new MapClickedEventArgs(point));
-
         public void SendPinClicked(Pin pin) => PinClicked?.Invoke(this, new PinClickedEventArgs(pin));
 
         static void OnInitialCameraUpdateChanged(BindableObject bindable, object oldValue, object newValue)

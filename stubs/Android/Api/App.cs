@@ -59,14 +59,6 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnStop()
-        {
-        }
-
-        protected virtual void OnDestroy()
-        {
-        }
-
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
         }
@@ -137,13 +129,6 @@ namespace Android.App
         internal void Resume()
         {
             OnResume();
-        }
-
-        internal void Stop()
-        {
-            OnPause();
-            OnStop();
-            OnDestroy();
         }
 
         internal void ActivityResult(int requestCode, Result resultCode)
@@ -367,12 +352,6 @@ namespace Android.App
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
             {
                 dialog.SetButton(DialogButtonType.Negative, text, handler);
-                return this;
-            }
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.SetButton(DialogButtonType.Neutral, text, handler);
                 return this;
             }
 

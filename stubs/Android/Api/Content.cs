@@ -32,11 +32,6 @@ namespace Android.Content
             DeviceState.Current.Receivers.RemoveAll(r => r.Receiver == receiver);
         }
 
-        public virtual void SendBroadcast(Intent intent)
-        {
-            DeviceState.Current.Broadcast(intent);
-        }
-
         public virtual void StartActivity(Intent intent)
         {
             DeviceState.Current.StartActivity(intent, null, 0);
@@ -79,11 +74,6 @@ namespace Android.Content
         }
 
         public IntentFilter(string action)
-        {
-            actions.Add(action);
-        }
-
-        public void AddAction(string action)
         {
             actions.Add(action);
         }

@@ -17,38 +17,15 @@ namespace Android.Content
 
 namespace Android.Locations
 {
-    public class Location
-    {
-        public Location(string provider)
-        {
-            Provider = provider;
-        }
-
-        public string Provider { get; }
-
-        public double Latitude { get; set; }
-
-        public double Longitude { get; set; }
-    }
-
     public class LocationManager
     {
         public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
         /// <summary>Broadcast when location is turned on or off.</summary>
         public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
 
         public bool IsProviderEnabled(string provider)
         {
             return DeviceState.Current.GpsEnabled;
-        }
-
-        public bool IsLocationEnabled => DeviceState.Current.GpsEnabled;
-
-        public Location GetLastKnownLocation(string provider)
-        {
-            var device = DeviceState.Current;
-            return device.GpsEnabled ? new Location(provider) { Latitude = device.Latitude, Longitude = device.Longitude } : null;
         }
     }
 }
@@ -91,8 +68,6 @@ namespace Android.Telephony
         public string OriginatingAddress { get; }
 
         public string MessageBody { get; }
-
-        public string DisplayMessageBody => MessageBody;
     }
 }
 
@@ -112,11 +87,6 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
         internal AppUpdateInfo(int availableVersionCode)
         {
             available = availableVersionCode;
-        }
-
-        public int AvailableVersionCode()
-        {
-            return available;
         }
 
         /// <summary>The phone's store holds no newer version than the one installed.</summary>

@@ -17,7 +17,6 @@ namespace ZensaBex.Models.GoogleModels
     public class GoogleAddress
     {
         public List<GoogleAddressComponent> AddressComponents { get; set; }
-        public string FormattedAddress { get; set; }
         public GoogleGeometry Geometry { get; set; }
         public string PlaceId { get; set; }
         public List<string> Types { get; set; }
@@ -30,7 +29,6 @@ namespace ZensaBex.Models.GoogleModels
     public class GoogleAddressComponent
     {
         public string LongName { get; set; }
-        public string ShortName { get; set; }
         public List<string> Types { get; set; }
     }
 
