@@ -11,7 +11,7 @@ namespace ZensaBex.Droid
     {
         public void ExitApp()
         {
-            var activity = (Android.App.Activity)Android.App.Application.Context;
+            var activity = Xamarin.Essentials.Platform.CurrentActivity;
             activity.FinishAffinity();
             Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
         }
@@ -25,7 +25,7 @@ namespace ZensaBex.Droid
         /// </summary>
         public Task TurnOnGPS()
         {
-            Android.App.Application.Context.StartActivity(new Intent(Android.Provider.Settings.ActionLocationSourceSettings));
+            Xamarin.Essentials.Platform.CurrentActivity.StartActivity(new Intent(Android.Provider.Settings.ActionLocationSourceSettings));
             return Task.CompletedTask;
         }
     }
@@ -33,10 +33,12 @@ namespace ZensaBex.Droid
     public class SmsRetrieverService : BroadcastReceiver, ISmsRetrieverService
     {
         /// <summary>
-        /// Waits for the next SMS and sends its 6-digit code as "OtpReceived".
+        /// Waits for the next SMS and sends its 6-digit code as "OtpReceived". Android delivers
+        /// SMS_RECEIVED only to an app granted RECEIVE_SMS, so it is asked for first.
         /// </summary>
-        public void StartListening()
+        public async void StartListening()
         {
+            await Xamarin.Essentials.Permissions.RequestAsync<ReceiveSmsPermission>();
             Android.App.Application.Context.RegisterReceiver(this, new IntentFilter(Android.Provider.Telephony.Sms.Intents.SmsReceivedAction));
         }
 
@@ -49,18 +51,29 @@ namespace ZensaBex.Droid
                 MessagingCenter.Send<object, string>(this, "OtpReceived", code.Value);
             }
         }
+
+        private class ReceiveSmsPermission : Xamarin.Essentials.Permissions.BasePlatformPermission
+        {
+            public override (string androidPermission, bool isRuntime)[] RequiredPermissions => new[] { (global::Android.Manifest.Permission.ReceiveSms, true) };
+        }
     }
 
     public class UpdateService : IUpdateService
     {
+        private const int UpdateRequestCode = 100;
+
         /// <summary>
-        /// Asks the store for a newer version; the phone's store offers none, so nothing is
-        /// installed.
+        /// Asks the store for a newer version and, when it has one, runs the store's immediate
+        /// update over the app.
         /// </summary>
         public async Task UpdateApp()
         {
-            var updateInfo = await AppUpdateManagerFactory.Create(Android.App.Application.Context).GetAppUpdateInfoAsync();
-            System.Console.WriteLine("Store update availability: " + updateInfo.UpdateAvailability());
+            var appUpdateManager = AppUpdateManagerFactory.Create(Android.App.Application.Context);
+            var updateInfo = await appUpdateManager.GetAppUpdateInfoAsync();
+            if (updateInfo.UpdateAvailability() == UpdateAvailability.UpdateAvailable)
+            {
+                appUpdateManager.StartUpdateFlowForResult(updateInfo, AppUpdateType.Immediate, Xamarin.Essentials.Platform.CurrentActivity, UpdateRequestCode);
+            }
         }
     }
 }

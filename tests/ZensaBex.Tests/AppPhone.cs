@@ -14,13 +14,14 @@ namespace ZensaBex.Tests
     {
         /// <summary>
         /// A new process: the app's static rider and account-change flag start empty, as they
-        /// would on a phone, not as the last launch in this test process left them.
+        /// would on a phone, not as the last launch in this test process left them. The store
+        /// holds <paramref name="storeVersion"/> (1, the installed version: no update).
         /// </summary>
-        public static Phone Launch(string install, bool fresh = true)
+        public static Phone Launch(string install, bool fresh = true, int storeVersion = 1)
         {
             App.User = null;
             App.IsChangingAccount = false;
-            return Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh);
+            return Phone.Launch(typeof(MainActivity).Assembly, Path.Combine(Path.GetTempPath(), "zensabex-tests", install), fresh, storeVersion: storeVersion);
         }
 
         /// <summary>

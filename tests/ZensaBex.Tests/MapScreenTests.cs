@@ -56,6 +56,8 @@ namespace ZensaBex.Tests
             var screen = phone.Do("tap New order");
             Assert.Contains("Turn on device location?", screen);
             Assert.Contains("Location is off", screen);
+            phone.Do("tap No thanks");
+            Assert.Contains("Turn on device location?", phone.Do("tap Turn on"));
             screen = phone.Do("tap OK");
             Assert.DoesNotContain("Location is off", screen);
             Assert.Contains("[Üzeyir Hacıbəyov küçəsi", screen);

@@ -3,8 +3,8 @@ using Xunit;
 namespace ZensaBex.Tests
 {
     /// <summary>
-    /// The start: launched as the phone launches it, a new install asks for the phone number, a
-    /// signed-in one opens on the map.
+    /// The start: launched as the phone launches it, a newer version in the store is installed
+    /// first, a new install asks for the phone number, a signed-in one opens on the map.
     /// </summary>
     [Collection("server")]
     public class StartTests
@@ -19,8 +19,11 @@ namespace ZensaBex.Tests
         [Fact]
         public void NewInstallSignsUpWithTheSmsCodeAndRestartsOnTheMap()
         {
-            var phone = AppPhone.Launch("start");
-            Assert.Contains("page: PhonePage", phone.Screen);
+            var phone = AppPhone.Launch("start", storeVersion: 2);
+            Assert.Contains("store: updating the app to version 2", phone.Screen);
+            var screen = phone.Do("back");
+            Assert.DoesNotContain("store:", screen);
+            Assert.Contains("page: PhonePage", screen);
             phone.Quit();
 
             AppPhone.SignedUp(fixture.Server, "start", "551110001").Quit();

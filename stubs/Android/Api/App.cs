@@ -35,8 +35,8 @@ namespace Android.App
 
     public class Application : Context
     {
-        /// <summary>The application's context: on the phone, the running activity.</summary>
-        public static Context Context => DeviceState.Current.Activity;
+        /// <summary>The application's context: the app itself, not one of its activities.</summary>
+        public static Context Context => DeviceState.Current.Application;
     }
 
     public class Activity : Context

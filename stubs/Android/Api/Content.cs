@@ -32,8 +32,13 @@ namespace Android.Content
             DeviceState.Current.Receivers.RemoveAll(r => r.Receiver == receiver);
         }
 
+        /// <summary>As on Android, only an activity may start one (the stand-in's intents carry no FLAG_ACTIVITY_NEW_TASK).</summary>
         public virtual void StartActivity(Intent intent)
         {
+            if (!(this is Android.App.Activity))
+            {
+                throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+            }
             DeviceState.Current.StartActivity(intent, null, 0);
         }
     }

@@ -5,9 +5,19 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Emulator;
 
+namespace Android.Util
+{
+    public class AndroidRuntimeException : Exception
+    {
+        public AndroidRuntimeException(string message) : base(message)
+        {
+        }
+    }
+}
+
 namespace Android.Content
 {
-    public class ActivityNotFoundException : Exception
+    public class ActivityNotFoundException : Android.Util.AndroidRuntimeException
     {
         public ActivityNotFoundException(string message) : base(message)
         {
@@ -80,6 +90,11 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
         public const int UpdateAvailable = 2;
     }
 
+    public static class AppUpdateType
+    {
+        public const int Immediate = 1;
+    }
+
     public class AppUpdateInfo
     {
         private readonly int available;
@@ -89,16 +104,20 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
             available = availableVersionCode;
         }
 
-        /// <summary>The phone's store holds no newer version than the one installed.</summary>
+        /// <summary>Whether the phone's store holds a newer version than the one installed.</summary>
         public int UpdateAvailability()
         {
             return available > DeviceState.InstalledVersionCode ? Core.AppUpdate.UpdateAvailability.UpdateAvailable : Core.AppUpdate.UpdateAvailability.UpdateNotAvailable;
         }
+
+        internal int AvailableVersionCode => available;
     }
 
     public interface IAppUpdateManager
     {
         Task<AppUpdateInfo> GetAppUpdateInfoAsync();
+
+        bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, global::Android.App.Activity activity, int requestCode);
     }
 
     public static class AppUpdateManagerFactory
@@ -112,7 +131,14 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
         {
             public Task<AppUpdateInfo> GetAppUpdateInfoAsync()
             {
-                return Task.FromResult(new AppUpdateInfo(DeviceState.StoreVersionCode));
+                return Task.FromResult(new AppUpdateInfo(DeviceState.Current.StoreVersionCode));
+            }
+
+            /// <summary>The store's update page covers the app while the update runs; the back key returns to the app.</summary>
+            public bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, global::Android.App.Activity activity, int requestCode)
+            {
+                DeviceState.Current.Open("store: updating the app to version " + appUpdateInfo.AvailableVersionCode);
+                return true;
             }
         }
     }

@@ -20,7 +20,6 @@ namespace Android.Emulator
         public const double DefaultLatitude = 40.3727;
         public const double DefaultLongitude = 49.8534;
         internal const int InstalledVersionCode = 1;
-        internal const int StoreVersionCode = 1;
         private static DeviceState current;
         private readonly HashSet<string> declared;
         private readonly string grantedFile;
@@ -51,6 +50,11 @@ namespace Android.Emulator
 
         public Activity Activity { get; internal set; }
 
+        internal Application Application { get; } = new Application();
+
+        /// <summary>The newest version of the app in the phone's store.</summary>
+        internal int StoreVersionCode { get; set; }
+
         public bool GpsEnabled { get; set; } = true;
 
         public double Latitude { get; set; } = DefaultLatitude;
@@ -65,7 +69,7 @@ namespace Android.Emulator
 
         public List<string> OpenedUrls { get; } = new List<string>();
 
-        /// <summary>Another app in front of this one ("browser: URL", "dialer: number"), until the back key returns.</summary>
+        /// <summary>Another app in front of this one ("browser: URL", "dialer: number", "store: ..."), until the back key returns.</summary>
         public string OtherApp { get; private set; }
 
         public bool AppEnded { get; private set; }
@@ -146,10 +150,13 @@ namespace Android.Emulator
             }
         }
 
-        /// <summary>An SMS arrives: Telephony.Sms.Intents.SmsReceivedAction is broadcast.</summary>
+        /// <summary>An SMS arrives: Telephony.Sms.Intents.SmsReceivedAction is broadcast, to an app granted RECEIVE_SMS only.</summary>
         public void ReceiveSms(string sender, string text)
         {
-            Broadcast(new Intent(Android.Provider.Telephony.Sms.Intents.SmsReceivedAction).PutExtra("address", sender).PutExtra("body", text));
+            if (IsGranted(Android.Manifest.Permission.ReceiveSms))
+            {
+                Broadcast(new Intent(Android.Provider.Telephony.Sms.Intents.SmsReceivedAction).PutExtra("address", sender).PutExtra("body", text));
+            }
         }
 
         public void OpenBrowser(string url)
@@ -164,7 +171,7 @@ namespace Android.Emulator
             Open("dialer: " + number);
         }
 
-        private void Open(string app)
+        internal void Open(string app)
         {
             OtherApp = app;
             Activity?.Pause();

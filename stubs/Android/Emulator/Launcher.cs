@@ -11,13 +11,14 @@ namespace Android.Emulator
 {
     public static class Launcher
     {
-        /// <summary>Options: --data FOLDER (the app's data, default ~/.local/share/ZensaBex), --fresh (a new install), --manifest FILE.</summary>
+        /// <summary>Options: --data FOLDER (the app's data, default ~/.local/share/ZensaBex), --fresh (a new install), --manifest FILE, --store-version N (the store's newest version).</summary>
         public static int Main(Assembly app, string[] args)
         {
             Console.OutputEncoding = Encoding.UTF8;
             var data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ZensaBex");
             bool fresh = false;
             string manifest = null;
+            int storeVersion = DeviceState.InstalledVersionCode;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -31,12 +32,15 @@ namespace Android.Emulator
                     case "--manifest":
                         manifest = args[++i];
                         break;
+                    case "--store-version":
+                        storeVersion = int.Parse(args[++i]);
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: [--data FOLDER] [--fresh] [--manifest FILE]");
+                        Console.Error.WriteLine("usage: [--data FOLDER] [--fresh] [--manifest FILE] [--store-version N]");
                         return 2;
                 }
             }
-            var phone = Phone.Launch(app, data, fresh, manifest);
+            var phone = Phone.Launch(app, data, fresh, manifest, storeVersion);
             var output = new object();
             Print(output, phone.Do("screen"));
             bool running = true;

@@ -46,8 +46,9 @@ namespace Android.Emulator
         /// Starts the app as Android does: the activity marked [Activity(MainLauncher = true)] in
         /// <paramref name="app"/> is made, created and resumed on a new main thread. A fresh install
         /// empties the data folder first. The manifest is looked up beside the app assembly unless given.
+        /// The store holds <paramref name="storeVersion"/> (by default the installed version: no update).
         /// </summary>
-        public static Phone Launch(Assembly app, string dataFolder, bool freshInstall = false, string manifest = null)
+        public static Phone Launch(Assembly app, string dataFolder, bool freshInstall = false, string manifest = null, int storeVersion = DeviceState.InstalledVersionCode)
         {
             var activityType = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No activity in " + app.GetName().Name + " is marked [Activity(MainLauncher = true)].");
@@ -60,7 +61,7 @@ namespace Android.Emulator
             DeviceState.Last?.Loop.Quit();
             Reset();
             var loop = new MainLoop();
-            var device = new DeviceState(dataFolder, DeclaredPermissions(manifest ?? FindManifest(app)), loop);
+            var device = new DeviceState(dataFolder, DeclaredPermissions(manifest ?? FindManifest(app)), loop) { StoreVersionCode = storeVersion };
             DeviceState.Current = device;
             var phone = new Phone(device, loop);
             loop.Send(_ =>
