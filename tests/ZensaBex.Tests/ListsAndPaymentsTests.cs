@@ -121,6 +121,8 @@ namespace ZensaBex.Tests
             phone.Do("tap Flame Towers");
 
             Assert.Contains("[Work | Flame Towers]", phone.Do("back"));
+            Assert.Contains("#0 Flame Towers", phone.Do("tap Where to?"));
+            phone.Do("back");
             var map = phone.Do("tap Work");
             Assert.Contains("[2 | Flame Towers]", map);
             Assert.Contains("[Ekonom | 3.51 ₼]", map);

@@ -48,6 +48,8 @@ namespace ZensaBex.Tests
         {
             var phone = AppPhone.SignedUp(fixture.Server, "route", "551120001");
             Assert.Contains("[Üzeyir Hacıbəyov küçəsi", phone.Screen);
+            // An address of the list near the phone becomes the pickup.
+            Assert.Contains("[Hilton Baku", phone.Do("tap Hilton Baku"));
             phone.Do("tap remove_black_24px");
             Assert.Contains("pins: Машина", phone.Do("tap remove_black_24px"));
             Assert.Contains("[Şirvanşahlar sarayı", phone.Do("map 40.3660 49.8350"));
@@ -60,6 +62,8 @@ namespace ZensaBex.Tests
             Assert.DoesNotContain("Location is off", screen);
             Assert.Contains("[Üzeyir Hacıbəyov küçəsi", screen);
 
+            // Found again, the list is closed by its cross.
+            Assert.DoesNotContain("Your location", phone.Do("tap PanContainer"));
             phone.Do("tap Üzeyir Hacıbəyov küçəsi");
             phone.Do("type originEntry1point Hilton");
             Assert.Contains("[Hilton Baku", phone.Do("tap #0"));
@@ -106,6 +110,12 @@ namespace ZensaBex.Tests
             screen = phone.Do("tap Send");
             Assert.Contains("[Where to?]", screen);
             Assert.DoesNotContain("Rate the trip", screen);
+            // The next ride's rating starts empty.
+            phone.Do("tap Where to?");
+            phone.Do("type destinationEntry2point Flame");
+            phone.Do("tap #0");
+            phone.Do("tap Order ekonom");
+            Assert.Contains("ratingEntry = \n", phone.Do("wait 1.5"));
             phone.Quit();
         }
 
@@ -152,12 +162,24 @@ namespace ZensaBex.Tests
             fixture.Server.SetStep(10);
             try
             {
+                // A first ride is on the way in My orders, then over; the next car can still be cancelled.
+                phone.Do("tap Order ekonom");
+                phone.Do("wait 31");
+                phone.Do("menu");
+                Assert.Contains("On the way", phone.Do("tap My orders"));
+                phone.Do("back");
+                phone.Do("wait 10");
+                phone.Do("tap Send");
+                phone.Do("tap Where to?");
+                phone.Do("type destinationEntry2point Flame");
+                phone.Do("tap #0");
                 // The one Biznes car is not moved by the other tests' rides.
                 phone.Do("tap Biznes");
                 Assert.Contains("Searching for a car", phone.Do("tap Order biznes"));
                 var screen = phone.Do("wait 10.5");
                 Assert.Matches(@"In \d min", screen);
                 Assert.Contains("Qara Mercedes-Benz E 200\n  77-EF-654", screen);
+                Assert.Contains("[Cancel]", screen);
                 phone.Do("menu");
                 phone.Do("tap New order");
                 phone.Do("menu");

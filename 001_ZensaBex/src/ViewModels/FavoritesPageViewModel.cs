@@ -52,6 +52,7 @@ namespace ZensaBex.ViewModels
             {
                 App.User.LocalFavorites = FavoriteItems;
                 Helpers.Helper.SaveUser(App.User);
+                ((AppShell)Shell.Current).MainVM.FillUserPointsCommand.Execute(null);
             });
 
             AddCommand = new Command<FavoriteItem>((FavoriteItem favItem) =>

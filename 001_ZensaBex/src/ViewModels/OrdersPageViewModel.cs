@@ -82,15 +82,15 @@ namespace ZensaBex.ViewModels
                         // The last three characters of the serve time are dropped, and the same
                         // trim is applied to the preliminary time below.
                         response.HistoryItems[i].ServeDateTime = response.HistoryItems[i].ServeDateTime.Remove(response.HistoryItems[i].ServeDateTime.Length - 3);
-                        // The arrival time is checked first, so an order with both arrival and
-                        // boarding times is labelled as arrived.
-                        if (response.HistoryItems[i].ArrivedDateTime != null)
-                        {
-                            response.HistoryItems[i].StatusName = LocalizationResourceManager.Current["IsCarArrived"];
-                        }
-                        else if (response.HistoryItems[i].WithPassengersDateTime != null)
+                        // The boarding time is checked first, so an order with both arrival and
+                        // boarding times is labelled as with passengers.
+                        if (response.HistoryItems[i].WithPassengersDateTime != null)
                         {
                             response.HistoryItems[i].StatusName = LocalizationResourceManager.Current["IsWithPassengers"];
+                        }
+                        else if (response.HistoryItems[i].ArrivedDateTime != null)
+                        {
+                            response.HistoryItems[i].StatusName = LocalizationResourceManager.Current["IsCarArrived"];
                         }
                         else
                         {

@@ -70,6 +70,7 @@ namespace ZensaBex.Views
                             noLocationStack.IsVisible = false;
                         }
                         await bottomTab.FadeTo(1, 250, Easing.CubicOut);
+                        await realLocationPanContainer.ShowTabAnimation();
                     }
                     await map.AnimateCamera(CameraUpdateFactory.NewCameraPosition(
                         new CameraPosition(new Position(location.Latitude, location.Longitude), 17)),

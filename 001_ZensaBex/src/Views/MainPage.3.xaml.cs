@@ -406,6 +406,9 @@ namespace ZensaBex.Views
             {
                 await ratingTab.HideTabAnimation();
             }
+            ratingBar.SelectedStarValue = 0;
+            ratingEntry.Text = null;
+            cancelBtn.IsVisible = true;
 
             await map.AnimateCamera(MainVM.InitialPosition, TimeSpan.FromSeconds(0.3));
 
