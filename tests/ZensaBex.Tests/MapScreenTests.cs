@@ -23,7 +23,12 @@ namespace ZensaBex.Tests
         /// <summary>Signed up, with the route from the phone's position to Flame Towers.</summary>
         Phone Route(string install, string digits)
         {
-            var phone = AppPhone.SignedUp(fixture.Server, install, digits);
+            return ToFlameTowers(AppPhone.SignedUp(fixture.Server, install, digits));
+        }
+
+        /// <summary>The route from the phone's position to Flame Towers, searched under "Where to?".</summary>
+        static Phone ToFlameTowers(Phone phone)
+        {
             phone.Do("tap Where to?");
             phone.Do("type destinationEntry2point Flame");
             Assert.Contains("2.5 km", phone.Do("tap #0"));
@@ -113,9 +118,7 @@ namespace ZensaBex.Tests
             Assert.Contains("[Where to?]", screen);
             Assert.DoesNotContain("Rate the trip", screen);
             // The next ride's rating starts empty.
-            phone.Do("tap Where to?");
-            phone.Do("type destinationEntry2point Flame");
-            phone.Do("tap #0");
+            ToFlameTowers(phone);
             phone.Do("tap Order ekonom");
             Assert.Contains("ratingEntry = \n", phone.Do("wait 1.5"));
             phone.Quit();
@@ -172,9 +175,7 @@ namespace ZensaBex.Tests
                 phone.Do("back");
                 phone.Do("wait 10");
                 phone.Do("tap Send");
-                phone.Do("tap Where to?");
-                phone.Do("type destinationEntry2point Flame");
-                phone.Do("tap #0");
+                ToFlameTowers(phone);
                 // The one Biznes car is not moved by the other tests' rides.
                 phone.Do("tap Biznes");
                 Assert.Contains("Searching for a car", phone.Do("tap Order biznes"));
