@@ -171,7 +171,7 @@ namespace ZensaBex.Tests
                 phone.Do("tap Order ekonom");
                 phone.Do("wait 31");
                 phone.Do("menu");
-                Assert.Contains("On the way", phone.Do("tap My orders"));
+                Assert.Contains("With passengers", phone.Do("tap My orders"));
                 phone.Do("back");
                 phone.Do("wait 10");
                 phone.Do("tap Send");
