@@ -65,11 +65,10 @@ namespace ZensaBex.Tests
         [Fact]
         public async Task FailedCallAnswersUnsuccessfulInsteadOfNull()
         {
-            var address = Settings.TaxiServerUrl;
+            var (address, maps) = (Settings.TaxiServerUrl, Settings.MapsServerUrl);
             Settings.TaxiServerUrl = Settings.MapsServerUrl = "http://127.0.0.1:1";
             var offline = new ApiService();
-            Settings.TaxiServerUrl = address;
-            Settings.MapsServerUrl = address + "/maps/api";
+            (Settings.TaxiServerUrl, Settings.MapsServerUrl) = (address, maps);
 
             Assert.False((await offline.Authorize("Basic eA==", TaxiServiceId)).Success);
             Assert.False((await offline.GetHistory("Basic eA==", TaxiServiceId, 1, true)).Success);

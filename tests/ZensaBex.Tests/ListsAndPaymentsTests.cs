@@ -16,6 +16,7 @@ namespace ZensaBex.Tests
         public ListsAndPaymentsTests(ServerFixture fixture)
         {
             this.fixture = fixture;
+            fixture.Slow = default;
         }
 
         /// <summary>From the map: a ride to the place, ordered and over; the app starts again on the map.</summary>
@@ -87,11 +88,20 @@ namespace ZensaBex.Tests
             phone.Do("tap Favorites");
             phone.Do("tap Home");
             phone.Do("type searchEntry Opera");
+            // With no place details the tap is dropped; the next one, answered, saves the place.
+            fixture.Slow = ("placeid=", null);
+            Assert.Contains("page: AddFavoritePage", phone.Do("tap Opera və Balet Teatrı"));
+            fixture.Slow = default;
             Assert.Contains("[Home | Nizami küçəsi 95, Səbail r., Bakı]", phone.Do("tap Opera və Balet Teatrı"));
             phone.Do("tap Work");
             phone.Do("type searchEntry Nizami küçəsi");
             Assert.Contains("page: NumberPage", phone.Do("tap #0"));
+            // The slow answer for "1" (the phone stops waiting for it after 10 s) comes after the
+            // one for "10" and is dropped.
+            fixture.Slow = ("address=1,", System.TimeSpan.FromSeconds(12));
+            phone.Do("type numberEntry 1");
             phone.Do("type numberEntry 10");
+            fixture.Slow = default;
             Assert.Contains("[Work | Nizami küçəsi, 10]", phone.Do("tap #0"));
 
             phone.Do("tap Add to favorites");

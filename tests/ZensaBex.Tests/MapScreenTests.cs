@@ -18,6 +18,7 @@ namespace ZensaBex.Tests
         public MapScreenTests(ServerFixture fixture)
         {
             this.fixture = fixture;
+            fixture.Slow = default;
         }
 
         /// <summary>Signed up, with the route from the phone's position to Flame Towers.</summary>
@@ -57,7 +58,12 @@ namespace ZensaBex.Tests
             Assert.Contains("[Hilton Baku", phone.Do("tap Hilton Baku"));
             phone.Do("tap remove_black_24px");
             Assert.Contains("pins: Машина", phone.Do("tap remove_black_24px"));
+            // The slow answer for the first position (the phone stops waiting for it after 10 s)
+            // comes after the second's and is dropped.
+            fixture.Slow = ("40.3661,49.8372", TimeSpan.FromSeconds(12));
+            phone.Do("map 40.3661 49.8372");
             Assert.Contains("[Şirvanşahlar sarayı", phone.Do("map 40.3660 49.8350"));
+            fixture.Slow = default;
             phone.Do("gps off");
             phone.Do("menu");
             var screen = phone.Do("tap New order");
@@ -73,10 +79,17 @@ namespace ZensaBex.Tests
             Assert.DoesNotContain("Your location", phone.Do("tap PanContainer"));
             phone.Do("tap Üzeyir Hacıbəyov küçəsi");
             phone.Do("type originEntry1point Hilton");
+            // With no place details the tap is dropped; the next one, answered, takes the place.
+            fixture.Slow = ("placeid=", null);
+            Assert.Contains("page: SearchPage", phone.Do("tap #0"));
+            fixture.Slow = default;
             Assert.Contains("[Hilton Baku", phone.Do("tap #0"));
             phone.Do("tap Where to?");
             Assert.Contains("Hilton Baku", phone.Do("tap Map"));
+            fixture.Slow = ("40.3661,49.8372", TimeSpan.FromSeconds(12));
+            phone.Do("map 40.3661 49.8372");
             Assert.Contains("Flame Towers", phone.Do("map 40.35955 49.82637"));
+            fixture.Slow = default;
             Assert.Contains("[2 | Flame Towers]", phone.Do("tap Done"));
             Assert.Contains("₼3.38", phone.Do("tap 2"));
             phone.Do("tap Add stop");
@@ -196,6 +209,24 @@ namespace ZensaBex.Tests
                 phone.Do("tap Yes");
                 phone.Do("tap Waiting too long");
                 Assert.Contains("[Where to?]", phone.Do("tap Send"));
+
+                // Back on the order's page from the reasons, it follows the order again and
+                // closes with it.
+                ToFlameTowers(phone);
+                phone.Do("tap Biznes");
+                phone.Do("tap Order biznes");
+                phone.Do("wait 10.5");
+                phone.Do("menu");
+                phone.Do("tap New order");
+                phone.Do("menu");
+                phone.Do("tap My orders");
+                phone.Do("tap #0");
+                phone.Do("tap Go to order");
+                phone.Do("tap Cancel");
+                Assert.Contains("page: ReasonsPage", phone.Do("tap Yes"));
+                screen = phone.Do("back");
+                Assert.Contains("toast: The order is closed", screen);
+                Assert.Contains("[Where to?]", screen);
                 phone.Do("menu");
                 Assert.Contains("Nothing here yet", phone.Do("tap My orders"));
             }

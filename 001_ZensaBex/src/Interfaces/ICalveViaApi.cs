@@ -1,5 +1,6 @@
 using ZensaBex.Models.CalveViaModels;
 using Refit;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace ZensaBex.Interfaces
@@ -70,6 +71,6 @@ namespace ZensaBex.Interfaces
 		/// parameters.
 		/// </summary>
 		[Get("/api/online_order/taxi_service/{taxiServiceId}/calvevia/proxy/{language}/geo/search/reverse.cgi?longitude={longitude}&latitude={latitude}&radius=200")]
-		Task<PointsResponse> GetLocalResultsClosest(int taxiServiceId, string language, double longitude, double latitude);
+		Task<PointsResponse> GetLocalResultsClosest(int taxiServiceId, string language, double longitude, double latitude, CancellationToken cancellationToken = default);
 	}
 }

@@ -1,5 +1,6 @@
 using ZensaBex.Models.GoogleModels;
 using Refit;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace ZensaBex.Interfaces
@@ -20,7 +21,7 @@ namespace ZensaBex.Interfaces
 		/// latLng is one pre-joined "latitude,longitude" string.
 		/// </summary>
 		[Get("/geocode/json?latlng={latLng}&language={language}&key={apiKey}")]
-		Task<GoogleResult> GetGoogleResultsClosest(string latLng, string language, string apiKey = "YOUR_GOOGLE_API_KEY");
+		Task<GoogleResult> GetGoogleResultsClosest(string latLng, string language, string apiKey = "YOUR_GOOGLE_API_KEY", CancellationToken cancellationToken = default);
 
 		[Get("/geocode/json?address={address}&language={language}&key={apiKey}")]
 		Task<GoogleResult> GetGoogleResultsClosestByAddress(string address, string language, string apiKey = "YOUR_GOOGLE_API_KEY");

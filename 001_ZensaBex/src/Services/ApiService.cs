@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using Plugin.FirebasePushNotification;
 using Polly;
@@ -19,7 +20,8 @@ namespace ZensaBex.Services
     /// <summary>
     /// Every remote call of the app. A call that fails (no connection, an error status, an
     /// unreadable answer) gives an empty answer whose Success is false, which is what the callers
-    /// test; a caller's true flag marks a call that is safe to repeat, and it is tried again.
+    /// test; a caller's true flag marks a call that is safe to repeat, and it is tried again. A call
+    /// that the caller's token cancels throws TaskCanceledException instead.
     /// </summary>
     public class ApiService
     {
@@ -40,13 +42,13 @@ namespace ZensaBex.Services
             googleApi = RestService.For<IGoogleApi>(Settings.MapsServerUrl, refitSettings);
         }
 
-        static async Task<T> Call<T>(Func<Task<T>> call, T failed, bool retry = false)
+        static async Task<T> Call<T>(Func<Task<T>> call, T failed, bool retry = false, CancellationToken token = default)
         {
             try
             {
                 return retry ? await RetryPipeline.ExecuteAsync(async _ => await call()) : await call();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!token.IsCancellationRequested)
             {
                 Console.WriteLine("Request failed: " + ex.Message);
                 return failed;
@@ -104,8 +106,8 @@ namespace ZensaBex.Services
         public Task<PointsResponse> GetLocalResultsExact(int taxiServiceId, string language, string text) =>
             Call(() => calveViaApi.GetLocalResultsExact(taxiServiceId, language, text), new PointsResponse());
 
-        public Task<PointsResponse> GetLocalResultsClosest(int taxiServiceId, string language, double longitude, double latitude) =>
-            Call(() => calveViaApi.GetLocalResultsClosest(taxiServiceId, language, longitude, latitude), new PointsResponse());
+        public Task<PointsResponse> GetLocalResultsClosest(int taxiServiceId, string language, double longitude, double latitude, CancellationToken token = default) =>
+            Call(() => calveViaApi.GetLocalResultsClosest(taxiServiceId, language, longitude, latitude, token), new PointsResponse(), token: token);
 
         #endregion
 
@@ -121,8 +123,8 @@ namespace ZensaBex.Services
                 new GoogleDirection { Routes = new List<GoogleRoute>() });
         }
 
-        public Task<GoogleResult> GetGoogleResultsClosest(double latitude, double longitude, string language) =>
-            Call(() => googleApi.GetGoogleResultsClosest(LatLng(latitude, longitude), language, Settings.GoogleMapsApiKeyWeb), new GoogleResult());
+        public Task<GoogleResult> GetGoogleResultsClosest(double latitude, double longitude, string language, CancellationToken token = default) =>
+            Call(() => googleApi.GetGoogleResultsClosest(LatLng(latitude, longitude), language, Settings.GoogleMapsApiKeyWeb, token), new GoogleResult(), token: token);
 
         public Task<GoogleResult> GetGoogleResultsClosestByAddress(string address, string language) =>
             Call(() => googleApi.GetGoogleResultsClosestByAddress(address, language, Settings.GoogleMapsApiKeyWeb), new GoogleResult());

@@ -119,18 +119,18 @@ namespace ZensaBex.ViewModels
                         new OrderInfoItem
                         {
                             Icon = "schedule_24px.png",
-                            Main = ts.TotalHours > 0 ?
+                            Main = ts.TotalHours >= 1 ?
                             $"{tsStr} {LocalizationResourceManager.Current["And"]} {(int)ts.TotalHours} {LocalizationResourceManager.Current["H"]}"
                             : tsStr,
                             Description = LocalizationResourceManager.Current["LeftTime"]
                         }
                     );
 
-                // The timer repeats while the callback returns true. UpdateTimer returns false
-                // only when it throws.
+                // The timer repeats while the callback returns true: while this order's page is
+                // still open and UpdateTimer has time left to show.
                 Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                 {
-                    return UpdateTimer();
+                    return Shell.Current.Navigation.NavigationStack.Any(page => page?.BindingContext == this) && UpdateTimer();
                 });
 
                 AddAllPointsToOrderInfo(2);
@@ -160,8 +160,8 @@ namespace ZensaBex.ViewModels
         }
 
         /// <summary>
-        /// Refreshes the countdown in the first row. Any exception, such as an unparseable date,
-        /// stops the timer.
+        /// Refreshes the countdown in the first row. It stops the timer once the time is up, or on
+        /// any exception, such as an unparseable date.
         /// </summary>
         private bool UpdateTimer()
         {
@@ -170,10 +170,10 @@ namespace ZensaBex.ViewModels
                 var ts = (DateTime.Parse(TempOrder.PreliminaryDateTime) - DateTime.Now);
                 var tsStr = ts.ToString(@"mm\:ss");
 
-                OrderInfoItems.FirstOrDefault().Main = ts.TotalHours > 0 ?
+                OrderInfoItems.FirstOrDefault().Main = ts.TotalHours >= 1 ?
                     $"{tsStr} {LocalizationResourceManager.Current["And"]} {(int)ts.TotalHours} {LocalizationResourceManager.Current["H"]}"
                     : tsStr;
-                return true;
+                return ts > TimeSpan.Zero;
             }
             catch (Exception)
             {

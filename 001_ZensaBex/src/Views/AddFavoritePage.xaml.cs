@@ -77,9 +77,14 @@ namespace ZensaBex.Views
             // building number.
             if (tappedPoint.SettlementExternalId == null || !(tappedPoint.StreetExternalId != null & tappedPoint.BuildingNumber == null))
             {
-                if (tappedPoint.VisicomId != null || tappedPoint.GoogleId != null)
+                // Details are requested only by GoogleId, so a point with a VisicomId alone is
+                // used as it stands.
+                if (tappedPoint.GoogleId != null)
                 {
                     var place = await App.ApiService.GetPlaceDetails(tappedPoint.GoogleId, lang, vModel.SessionToken);
+                    // With no details the point has no coordinates, so the tap is dropped.
+                    if (place?.PlaceResult == null)
+                        return;
                     // A "route" result is a street without a house number, so a number prompt is
                     // needed instead of coordinates.
                     if (place.PlaceResult.Types.Contains("route"))

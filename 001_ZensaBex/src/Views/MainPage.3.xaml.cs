@@ -46,7 +46,7 @@ namespace ZensaBex.Views
 
                 // A negative span means the deadline has passed, so the bar keeps its last drawn
                 // value instead of counting up.
-                if (countdown.Seconds >= 0)
+                if (countdown.TotalSeconds >= 0)
                 {
                     // The mm:ss format drops whole hours, so any hours are shown separately in
                     // AdditionalText.
@@ -176,7 +176,7 @@ namespace ZensaBex.Views
                                     }
                                     else
                                     {
-                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDataTime.ToShortDateString()} в {serveDataTime.TimeOfDay:hh\\:mm}"; //В 19-00
+                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDataTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDataTime.TimeOfDay:hh\\:mm}"; //В 19-00
                                     }
                                 }
 
@@ -275,8 +275,8 @@ namespace ZensaBex.Views
 
                         // The car was withdrawn, or a different plate was assigned, so the order
                         // goes back to searching. The plate is compared with the text shown on
-                        // screen.
-                        if ((MainVM.OrderStatusVM.OrderStatus == OrderStatus.WaitingDriver && response.Data.CarInfo == null) || (MainVM.OrderStatusVM.OrderStatus == OrderStatus.Ride && response.Data.CarInfo == null) || (MainVM.OrderStatusVM.OrderStatus == OrderStatus.WaitingDriver && carNumberLabel.Text != response.Data.CarInfo?.CarStateNumber))
+                        // screen, where a missing plate is shown as "".
+                        if ((MainVM.OrderStatusVM.OrderStatus == OrderStatus.WaitingDriver && response.Data.CarInfo == null) || (MainVM.OrderStatusVM.OrderStatus == OrderStatus.Ride && response.Data.CarInfo == null) || (MainVM.OrderStatusVM.OrderStatus == OrderStatus.WaitingDriver && carNumberLabel.Text != (response.Data.CarInfo?.CarStateNumber ?? "")))
                         {
                             MainVM.OrderStatusVM.OrderStatus = OrderStatus.WaitingConfirmation;
                             cancelBtn.IsVisible = true;

@@ -66,11 +66,11 @@ public partial class MainPage : ContentPage
 
                     if (Settings.SettingsResult.GeoObject?.Local == true)
                     {
-                        points = Helpers.Helper.TransformLocalSearchResult(await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, lang, mapPos.Value.Longitude, mapPos.Value.Latitude), new Location(mapPos.Value.Latitude, mapPos.Value.Longitude), true, false);
+                        points = Helpers.Helper.TransformLocalSearchResult(await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, lang, mapPos.Value.Longitude, mapPos.Value.Latitude, searchCts.Token), new Location(mapPos.Value.Latitude, mapPos.Value.Longitude), true, false);
                     }
                     else
                     {
-                        points = Helpers.Helper.TransformGoogleResult(await App.ApiService.GetGoogleResultsClosest(mapPos.Value.Latitude, mapPos.Value.Longitude, lang), true, false);
+                        points = Helpers.Helper.TransformGoogleResult(await App.ApiService.GetGoogleResultsClosest(mapPos.Value.Latitude, mapPos.Value.Longitude, lang, searchCts.Token), true, false);
                     }
 
                     

@@ -157,6 +157,10 @@ namespace ZensaBex.Views
                 string language = Preferences.Get("language", "en");
 
                 NumberSearchResults = Helper.TransformGoogleResult(await App.ApiService.GetGoogleResultsClosestByAddress(address, language),false,false);
+                // An answer for a text that has changed since is dropped, so an older search that
+                // answers last cannot replace the list for the newer text.
+                if (numberEntry.Text != e.NewTextValue)
+                    return;
                 foreach(var result in NumberSearchResults)
                 {
                     // Results that lack a building number show the typed text instead, so each row

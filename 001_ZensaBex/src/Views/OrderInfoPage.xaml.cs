@@ -52,13 +52,15 @@ namespace ZensaBex.Views
                     Longitude = userPoints[0].Longitude,
                 };
                 var userPositionIcon = BitmapDescriptorFactory.FromBundle("me");
-                map.Pins.Add(new Pin
-                {
-                    Flat = true,
-                    Label = "me",
-                    Position = new Position(userLocation.Latitude, userLocation.Longitude),
-                    Icon = userPositionIcon
-                });
+                // The page draws this on each appearing; the "me" pin is added only once.
+                if (map.Pins.All(x => x.Label != "me"))
+                    map.Pins.Add(new Pin
+                    {
+                        Flat = true,
+                        Label = "me",
+                        Position = new Position(userLocation.Latitude, userLocation.Longitude),
+                        Icon = userPositionIcon
+                    });
                 // A route is drawn only when there is a destination beyond the first point.
                 if (userPoints.Count > 1)
                 {
@@ -87,7 +89,9 @@ namespace ZensaBex.Views
         {
             base.OnAppearing();
             VM.DrawRouteAndPinsCommand.Execute(null);
-            // Polls once a second until CheckOrder returns false.
+            // Polls once a second until CheckOrder returns false; polling stopped when the page
+            // disappeared starts again here.
+            VM.ContineTimer = true;
             Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
                 return CheckOrder();
@@ -222,7 +226,7 @@ namespace ZensaBex.Views
                                     if (serveDateTime < DateTime.Now.AddHours(1))
                                         VM.MainText = $"{LocalizationResourceManager.Current["After"]} {((serveDateTime - DateTime.Now).Minutes + 1)} {LocalizationResourceManager.Current["MinutesArrive"]}";
                                     else
-                                        VM.MainText = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDateTime.ToShortDateString()} в {serveDateTime.TimeOfDay:hh\\:mm}";
+                                        VM.MainText = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDateTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDateTime.TimeOfDay:hh\\:mm}";
                                 }
                                 else if (response.Data.ArrivedDateTime != null && response.Data.WithPassengersDateTime == null)
                                 {

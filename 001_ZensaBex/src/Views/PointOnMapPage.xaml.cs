@@ -153,12 +153,12 @@ namespace ZensaBex.Views
                 // Otherwise the lookup goes to Google.
                 if (Settings.SettingsResult.GeoObject != null && Settings.SettingsResult.GeoObject.Local)
                 {
-                    Models.CalveViaModels.PointsResponse res = await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, language, position.Longitude, position.Latitude);
+                    Models.CalveViaModels.PointsResponse res = await App.ApiService.GetLocalResultsClosest(App.User.CityInfo.TaxiServiceId, language, position.Longitude, position.Latitude, searchCts.Token);
                     foundPoints = Helpers.Helper.TransformLocalSearchResult(res, new Xamarin.Essentials.Location(position.Latitude, position.Longitude), true);
                 }
                 else
                 {
-                    Models.GoogleModels.GoogleResult res = await App.ApiService.GetGoogleResultsClosest(position.Latitude, position.Longitude, language);
+                    Models.GoogleModels.GoogleResult res = await App.ApiService.GetGoogleResultsClosest(position.Latitude, position.Longitude, language, searchCts.Token);
                     foundPoints = Helpers.Helper.TransformGoogleResult(res, true);
                 }
 

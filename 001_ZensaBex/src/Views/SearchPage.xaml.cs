@@ -109,11 +109,14 @@ namespace ZensaBex.Views
             // lookup and is used as it stands.
             if (!(point.SettlementExternalId != null && point.StreetExternalId != null && point.BuildingNumber == null))
             {
-                if (point.VisicomId != null || point.GoogleId != null)
+                // Details are requested only by GoogleId, so a point with a VisicomId alone is
+                // used as it stands.
+                if (point.GoogleId != null)
                 {
-                    // Details are requested only by GoogleId, even when the branch was entered
-                    // because VisicomId alone is set.
                     GooglePlaceResult placeResult = await App.ApiService.GetPlaceDetails(point.GoogleId,prefs, vm.SessionToken);
+                    // With no details the stop has no coordinates, so the tap is dropped.
+                    if (placeResult?.PlaceResult == null)
+                        return;
                     // A result of type "route" is a street with no house number, so the rider must
                     // pick a number before the stop has coordinates.
                     if (placeResult.PlaceResult.Types.Contains("route"))
