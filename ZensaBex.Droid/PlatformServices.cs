@@ -11,8 +11,7 @@ namespace ZensaBex.Droid
     {
         public void ExitApp()
         {
-            var activity = Xamarin.Essentials.Platform.CurrentActivity;
-            activity.FinishAffinity();
+            Xamarin.Essentials.Platform.CurrentActivity.FinishAffinity();
             Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
         }
     }
