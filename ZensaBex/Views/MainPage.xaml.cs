@@ -392,7 +392,8 @@ namespace ZensaBex.Views
 
             ChangeCardIcon();
 
-            // firstLoad is never cleared in this file, so InitialCheck runs on every appearance.
+            // firstLoad is cleared by the map's first camera idle (CameraIdled), so InitialCheck runs
+            // on each appearance until then.
             if (firstLoad)
                 await InitialCheck();
         }

@@ -3,12 +3,8 @@ using Xamarin.Forms;
 
 namespace ZensaBex.Views
 {
-    /// <summary>
-    /// Interakcja logiki dla klasy MainPage.xaml
-    /// </summary>
     public partial class MainPage : ContentPage
     {
-        // Metoda statyczna zwraca naszą definicję szablonu
         static DataTemplate CreatePlaceTemplate()
         {
 
