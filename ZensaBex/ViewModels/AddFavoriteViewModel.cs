@@ -18,7 +18,7 @@ namespace ZensaBex.ViewModels
     public class AddFavoriteViewModel : BaseViewModel
     {
         public string SessionToken;
-        private List<Point> _placesSearchResults;
+        private List<Point> _placeSearchResults;
         private string customName;
 
         public ICommand SearchCommand { get; }
@@ -26,7 +26,7 @@ namespace ZensaBex.ViewModels
         public ICommand DeletePointCommand { get; }
         public ICommand SavePointCommand { get; }
 
-        public List<Point> PlaceSearchResults { get => _placesSearchResults; set => SetProperty(ref _placesSearchResults, value); }
+        public List<Point> PlaceSearchResults { get => _placeSearchResults; set => SetProperty(ref _placeSearchResults, value); }
         public string CustomName { get => customName; set => SetProperty(ref customName, value); }
 
 

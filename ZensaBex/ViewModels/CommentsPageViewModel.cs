@@ -27,7 +27,7 @@ namespace ZensaBex.ViewModels
         public ICommand SaveCommentsCommand { get; }
         public ICommand AddTemplateCommand { get; }
         public ICommand DeleteTemplateCommand { get; }
-        public ICommand ClearСommentCommand { get; }
+        public ICommand ClearCommentCommand { get; }
         public ICommand AddTemplatePageCommand { get; }
 
         public CommentsPageViewModel()
@@ -82,7 +82,7 @@ namespace ZensaBex.ViewModels
                 }
             });
 
-            ClearСommentCommand = new Command(async () =>
+            ClearCommentCommand = new Command(async () =>
             {
                 // Clearing sets the notes to null, not an empty string.
                 orderVM.Notes = null;

@@ -49,11 +49,11 @@ namespace ZensaBex.ViewModels
             set { SetProperty(ref _airportPoint, value); }
         }
 
-        private string _busstationPoint;
-        public string BusstationPoint
+        private string _busStationPoint;
+        public string BusStationPoint
         {
-            get { return _busstationPoint; }
-            set { SetProperty(ref _busstationPoint, value); }
+            get { return _busStationPoint; }
+            set { SetProperty(ref _busStationPoint, value); }
         }
 
         public Command GoForwardCommand { get; }
@@ -104,9 +104,9 @@ namespace ZensaBex.ViewModels
                                 Longitude = double.Parse(strArr[1])
                             };
                         }
-                        if (BusstationPoint?.Length > 0)
+                        if (BusStationPoint?.Length > 0)
                         {
-                            strArr = BusstationPoint.Split(',');
+                            strArr = BusStationPoint.Split(',');
                             city.BusStation = new Point
                             {
                                 ObjectName = LocalizationResourceManager.Current["BusStation"],

@@ -319,7 +319,7 @@ namespace ZensaBex.ViewModels
         /// <summary>
         /// Sets favorite tabs for current user.
         /// </summary>
-        /// <param name="user"></param> Current user.
+        /// <param name="user">Current user.</param>
         public void SetFavoritesTab(User user)
         {
             // LocalFavorites must not be null, because Count is read directly.
@@ -403,13 +403,13 @@ namespace ZensaBex.ViewModels
             };
         }
 
-        private async Task MenuItemTapped(Type page)
+        private async Task MenuItemTapped(Type pageType)
         {
             // This toggles the flyout instead of forcing it closed. The 300 ms pause separates the
             // toggle from the reset or navigation that follows.
             Shell.Current.FlyoutIsPresented = !Shell.Current.FlyoutIsPresented;
             await Task.Delay(300);
-            if (page == null)
+            if (pageType == null)
             {
                 // ResetPageCommand has a public setter and no value here, so it must be assigned
                 // before "NewOrder" is tapped.
@@ -419,7 +419,7 @@ namespace ZensaBex.ViewModels
             {
                 // The type needs a public parameterless constructor and must derive from Page,
                 // otherwise creation or the cast throws.
-                await Shell.Current.Navigation.PushAsync((Page)Activator.CreateInstance(page));
+                await Shell.Current.Navigation.PushAsync((Page)Activator.CreateInstance(pageType));
             }
         }
 

@@ -25,7 +25,7 @@ namespace ZensaBex.ViewModels
         public CameraUpdate InitialPosition { get; set; }
 
         public bool PinsDrawn { get; set; }
-        public bool ContineTimer { get; set; } = true;
+        public bool ContinueTimer { get; set; } = true;
 
         public int OrderId { get; set; }
 

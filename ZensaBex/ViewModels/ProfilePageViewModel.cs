@@ -62,7 +62,7 @@ namespace ZensaBex.ViewModels
         public ICommand ChangeInfoCommand { get; }
         #endregion
 
-        //Consturctors
+        //Constructors
         public ProfilePageViewModel()
         {
             DeleteAccountCommand = new AsyncCommand(DeleteAccount);

@@ -91,7 +91,7 @@ namespace ZensaBex.Views
             VM.DrawRouteAndPinsCommand.Execute(null);
             // Polls once a second until CheckOrder returns false; polling stopped when the page
             // disappeared starts again here.
-            VM.ContineTimer = true;
+            VM.ContinueTimer = true;
             Device.StartTimer(TimeSpan.FromSeconds(1), () =>
             {
                 return CheckOrder();
@@ -103,7 +103,7 @@ namespace ZensaBex.Views
             base.OnDisappearing();
             // Stops the polling. The timer ends on its next tick, when CheckOrder returns this
             // flag.
-            VM.ContineTimer = false;
+            VM.ContinueTimer = false;
         }
 
         private bool CheckOrder()
@@ -115,7 +115,7 @@ namespace ZensaBex.Views
                 {
                     // Skips the request when polling has been stopped, for example after the page
                     // has disappeared.
-                    if (!VM.ContineTimer)
+                    if (!VM.ContinueTimer)
                         return;
                     var request = new StatusOrCancelRequest
                     {
@@ -125,7 +125,7 @@ namespace ZensaBex.Views
                     var response = await App.ApiService.StatusOrCancel(App.User.Authorization, request, App.User.CityInfo.TaxiServiceId);
                     // Checked again after the await, because the page may have disappeared while
                     // the request was in flight.
-                    if (!VM.ContineTimer)
+                    if (!VM.ContinueTimer)
                         return;
                     if (response.Data.ClosedStatus == 0) //Еще открыт
                     {
@@ -208,7 +208,7 @@ namespace ZensaBex.Views
                         if (response.Data.ServeDateTime == null)
                         {
                             UserDialogs.Instance.Toast(LocalizationResourceManager.Current["DriverCanceled"]);
-                            VM.ContineTimer = false;
+                            VM.ContinueTimer = false;
                             await Navigation.PopToRootAsync();
                         }
                         else
@@ -257,7 +257,7 @@ namespace ZensaBex.Views
                             UserDialogs.Instance.Toast(LocalizationResourceManager.Current["DriverCanceled"]);
                         else
                             UserDialogs.Instance.Toast(LocalizationResourceManager.Current["OrderClosed"]);
-                        VM.ContineTimer = false;
+                        VM.ContinueTimer = false;
                         await Navigation.PopToRootAsync();
                     }
                 }
@@ -269,7 +269,7 @@ namespace ZensaBex.Views
 
             // The timer keeps ticking while this is true. The status work above runs
             // asynchronously, so a stop set there takes effect on the following tick.
-            return VM.ContineTimer;
+            return VM.ContinueTimer;
         }
 
         private async void MapClicked(object sender, MapClickedEventArgs e)
