@@ -19,8 +19,8 @@ namespace ZensaBex.Views
         {
             // Items are plain template strings; a non-string item yields null, which clears the
             // comment.
-            var itteamTapman = e.Item as string;
-            (BindingContext as CommentsPageViewModel).Comment = itteamTapman;
+            var template = e.Item as string;
+            (BindingContext as CommentsPageViewModel).Comment = template;
             // Focus only when not already focused, so tapping another template while typing just
             // replaces the text without re-triggering focus.
             if (!commentBox.IsFocused)

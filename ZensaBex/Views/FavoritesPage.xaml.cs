@@ -28,18 +28,18 @@ public partial class FavoritesPage : ContentPage, IQueryAttributable
 
         if (gotPage == "go")
         {
-            var favoritesIdViewModel = BindingContext as FavoritesPageViewModel;
+            var favoritesVM = BindingContext as FavoritesPageViewModel;
             var id = query["id"].ToString();
             if (lastPage == "AllPointsPage")
             {
                 // Coming from AllPointsPage puts the view model in edit mode for the point named
                 // by id rather than running the command.
-                favoritesIdViewModel.IsEditingMode = true;
-                favoritesIdViewModel.TempPoint = ((AppShell)Shell.Current).MainVM.OrderVM.Points.FirstOrDefault(p => p.Main == id);
+                favoritesVM.IsEditingMode = true;
+                favoritesVM.TempPoint = ((AppShell)Shell.Current).MainVM.OrderVM.Points.FirstOrDefault(p => p.Main == id);
             }
             else if (lastPage == "MainPage")
             {
-                favoritesIdViewModel.GoToAddFavoritePageTappedCommand.Execute(favoritesIdViewModel.FavoriteItems.FirstOrDefault(x => x.Type == id));
+                favoritesVM.GoToAddFavoritePageTappedCommand.Execute(favoritesVM.FavoriteItems.FirstOrDefault(x => x.Type == id));
             }
         }
     }

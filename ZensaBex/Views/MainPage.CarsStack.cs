@@ -35,11 +35,11 @@ namespace ZensaBex.Views
             map.SetBinding(Map.PaddingProperty, new Binding("Height", converter: new ThicknessConverter(), source: priceTab));
             var selectedCarType = MainVM.CarTypesList.FirstOrDefault(x => x.IsSelected);
 
-            var i = carsInnerStack.Children.FirstOrDefault(x => x.BindingContext == selectedCarType);
+            var selectedCarView = carsInnerStack.Children.FirstOrDefault(x => x.BindingContext == selectedCarType);
 
 
             // Scrolls to the child whose binding context is the selected car type.
-            await carsScrollView.ScrollToAsync(i, ScrollToPosition.Center, animated: true);
+            await carsScrollView.ScrollToAsync(selectedCarView, ScrollToPosition.Center, animated: true);
         }
     }
 }

@@ -474,12 +474,12 @@ public partial class MainPage : ContentPage
 
             for (int i = 0; i < points.Count; i++)
             {
-                var type = i == 0 ? BitmapDescriptorFactory.FromBundle("map_24px") : BitmapDescriptorFactory.FromBundle("circle_24px");
+                var icon = i == 0 ? BitmapDescriptorFactory.FromBundle("map_24px") : BitmapDescriptorFactory.FromBundle("circle_24px");
 
                 var pin = new Pin
                 {
                     Type = PinType.Place,
-                    Icon = type,
+                    Icon = icon,
                     Label = $"Точка {i + 1}",
                     Address = points[i].Main,
                     Position = new Position(points[i].Latitude, points[i].Longitude)
@@ -561,7 +561,7 @@ public partial class MainPage : ContentPage
             MainVM.OrderVM.AddCost = difference;
             MainVM.TempPrice = responseCost + difference;
 
-            await CalculateAndFillCarTypesTaskNew();
+            await CalculateAndFillCarTypesTask();
             await priceChoosePanContainer.HideTabAnimation();
         }
         catch
@@ -653,23 +653,23 @@ public partial class MainPage : ContentPage
 
             // Scales the map's end position to screen units, using height above the bottom padding
             // and lifting the pin by its own height so its tip marks the point.
-            double mapWidth = (map.EndPosition.X * map.Width) / map.SizePosition.X;
-            double mapHeight = (map.EndPosition.Y * (map.Height - map.Padding.Bottom)) / map.SizePosition.Y - pinend.Height;
+            double endX = (map.EndPosition.X * map.Width) / map.SizePosition.X;
+            double endY = (map.EndPosition.Y * (map.Height - map.Padding.Bottom)) / map.SizePosition.Y - pinend.Height;
 
             // A single point shows only the end pin.
             if (points.Count == 1)
             {
                 pinstart.IsVisible = false;
-                pinend.TranslateTo(mapWidth, mapHeight, 1);
+                pinend.TranslateTo(endX, endY, 1);
                 pinend.IsVisible = true;
                 return;
             }
 
-            double mapWidth1 = (map.StartPosition.X * map.Width) / map.SizePosition.X;
-            double mapHeight1 = (map.StartPosition.Y * (map.Height - map.Padding.Bottom)) / map.SizePosition.Y - pinstart.Height;
+            double startX = (map.StartPosition.X * map.Width) / map.SizePosition.X;
+            double startY = (map.StartPosition.Y * (map.Height - map.Padding.Bottom)) / map.SizePosition.Y - pinstart.Height;
 
-            pinstart.TranslateTo(mapWidth1, mapHeight1, 1);
-            pinend.TranslateTo(mapWidth, mapHeight, 1);
+            pinstart.TranslateTo(startX, startY, 1);
+            pinend.TranslateTo(endX, endY, 1);
 
             pinstart.IsVisible = true;
             pinend.IsVisible = true;

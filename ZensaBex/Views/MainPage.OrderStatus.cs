@@ -99,17 +99,17 @@ namespace ZensaBex.Views
                                 {
                                     await orderInfoPanContainer.HideTabAnimation();
                                 }
-                                DateTime serveDataTime = DateTime.Parse(response.Data.ServeDateTime);
-                                if (serveDataTime < DateTime.Now.AddHours(1))
+                                DateTime serveDateTime = DateTime.Parse(response.Data.ServeDateTime);
+                                if (serveDateTime < DateTime.Now.AddHours(1))
                                 {
                                     // Minutes is only the minutes part of the span, so 7 min 40 s
                                     // shows as 7. A serve time over an hour away is shown as a
                                     // date and time instead.
-                                    MainVM.TimeTo = $"{LocalizationResourceManager.Current["After"]} {(serveDataTime - DateTime.Now).Minutes} {LocalizationResourceManager.Current["MinutesArrive"]}"; //через х минут
+                                    MainVM.TimeTo = $"{LocalizationResourceManager.Current["After"]} {(serveDateTime - DateTime.Now).Minutes} {LocalizationResourceManager.Current["MinutesArrive"]}"; //через х минут
                                 }
                                 else
                                 {
-                                    MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDataTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDataTime.TimeOfDay:hh\\:mm}"; //В 19-00
+                                    MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDateTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDateTime.TimeOfDay:hh\\:mm}"; //В 19-00
                                 }
                                 carNameLabel.Text = response.Data.CarInfo.CarColorName + " " + (response.Data.CarInfo.CarModel ?? "");
                                 carNumberLabel.Text = response.Data.CarInfo.CarStateNumber ?? "";
@@ -130,15 +130,15 @@ namespace ZensaBex.Views
                                     Longitude = MainVM.OrderVM.Points[0].Longitude
                                 };
 
-                                var carpin = BitmapDescriptorFactory.FromBundle("carpin");
-                                var mePin = BitmapDescriptorFactory.FromBundle("me");
+                                var carIcon = BitmapDescriptorFactory.FromBundle("carpin");
+                                var meIcon = BitmapDescriptorFactory.FromBundle("me");
 
                                 map.Pins.Add(new Pin
                                 {
                                     Flat = true,
                                     Label = "me",
                                     Position = new Position(point.Latitude, point.Longitude),
-                                    Icon = mePin
+                                    Icon = meIcon
                                 });
 
                                 // A car position older than one hour is not drawn. The camera then
@@ -150,7 +150,7 @@ namespace ZensaBex.Views
                                         Flat = true,
                                         Label = "car",
                                         Position = new Position(response.Data.Location.Latitude, response.Data.Location.Longitude),
-                                        Icon = carpin
+                                        Icon = carIcon
                                     });
                                     await Helper.MoveMap(map, new Position(response.Data.Location.Latitude, response.Data.Location.Longitude), new Position(point.Latitude, point.Longitude));
                                 }
@@ -167,16 +167,16 @@ namespace ZensaBex.Views
                                 // and with-passengers messages below own it.
                                 if (MainVM.OrderStatusVM.OrderStatus != OrderStatus.Ride)
                                 {
-                                    DateTime serveDataTime = DateTime.Parse(response.Data.ServeDateTime);
-                                    if (serveDataTime < DateTime.Now.AddHours(1))
+                                    DateTime serveDateTime = DateTime.Parse(response.Data.ServeDateTime);
+                                    if (serveDateTime < DateTime.Now.AddHours(1))
                                     {
                                         // This adds 1 to the minutes part, so 7 min 40 s shows as
                                         // 8.
-                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["After"]} {(serveDataTime - DateTime.Now).Minutes+1} {LocalizationResourceManager.Current["MinutesArrive"]}"; //через х минут
+                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["After"]} {(serveDateTime - DateTime.Now).Minutes+1} {LocalizationResourceManager.Current["MinutesArrive"]}"; //через х минут
                                     }
                                     else
                                     {
-                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDataTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDataTime.TimeOfDay:hh\\:mm}"; //В 19-00
+                                        MainVM.TimeTo = $"{LocalizationResourceManager.Current["WillArrive"]} {serveDateTime.ToShortDateString()} {LocalizationResourceManager.Current["At"].ToLower()} {serveDateTime.TimeOfDay:hh\\:mm}"; //В 19-00
                                     }
                                 }
 
@@ -455,7 +455,7 @@ namespace ZensaBex.Views
         {
             priceAndTimerGrid.IsVisible = false;
             newOrderButton.IsVisible = false;
-            reapeatOrderButton.IsVisible = true;
+            repeatOrderButton.IsVisible = true;
             carSearchLabel.Text = LocalizationResourceManager.Current["CarNotFound"];
             carSearchLabelInfo.Text = LocalizationResourceManager.Current["CarNotFoundAdditional"];
             carNotFoundGrid.IsVisible = true;
@@ -476,7 +476,7 @@ namespace ZensaBex.Views
         {
 
             carNotFoundGrid.IsVisible = false;
-            reapeatOrderButton.IsVisible = false;
+            repeatOrderButton.IsVisible = false;
             priceAndTimerGrid.IsVisible = true;
             newOrderButton.IsVisible = true;
             carSearchLabel.Text = LocalizationResourceManager.Current["SearchingCar"];
@@ -571,7 +571,7 @@ namespace ZensaBex.Views
                 
                 // The bounding box is sent as lon,lat,lon,lat, from the near-left corner to the
                 // far-right corner of the visible region.
-                string neLat = $"{minimum.Longitude},{minimum.Latitude},{maximum.Longitude},{maximum.Latitude}";
+                string bbox = $"{minimum.Longitude},{minimum.Latitude},{maximum.Longitude},{maximum.Latitude}";
 
                 //Удаление машин
                 List<Pin> pins = new List<Pin>();
@@ -594,7 +594,7 @@ namespace ZensaBex.Views
                 
             
 
-                DriverLocationsResponse locations = await App.ApiService.GetDriversLocations(App.User.CityInfo.TaxiServiceId, neLat);
+                DriverLocationsResponse locations = await App.ApiService.GetDriversLocations(App.User.CityInfo.TaxiServiceId, bbox);
 
                 if (locations != null && locations.Success)
                 {

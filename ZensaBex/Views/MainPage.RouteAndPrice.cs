@@ -304,10 +304,10 @@ namespace ZensaBex.Views
                 if (first != null)
                     first.IsSelected = true;
             }
-            await CalculateAndFillCarTypesTaskNew();
+            await CalculateAndFillCarTypesTask();
         }
 
-        async Task CalculateAndFillCarTypesTaskNew()
+        async Task CalculateAndFillCarTypesTask()
         {
             try
             {

@@ -165,7 +165,7 @@ namespace ZensaBex.Views
                         CreateOrCalculateResponse response = await App.ApiService.CreateOrCalculate(App.User.Authorization, MainVM.OrderVM.CreateRequest("CALCULATE", false), App.User.CityInfo.TaxiServiceId, true);
                         MainVM.TempPrice = response.Cost;
 
-                        await CalculateAndFillCarTypesTaskNew();
+                        await CalculateAndFillCarTypesTask();
                         // The flag is cleared only after the price and the car types both load;
                         // any exception along the way sets it instead.
                         calculationError = false;
@@ -327,13 +327,13 @@ namespace ZensaBex.Views
                 UserDialogs.Instance.HideLoading();
 
                 //Проверяем незавершенные заказы: если они есть, местоположение не ищем.
-                HistoryItemsResponse response2 = await App.ApiService.GetHistory(App.User.Authorization, App.User.CityInfo.TaxiServiceId, 1, true);
+                HistoryItemsResponse historyResponse = await App.ApiService.GetHistory(App.User.Authorization, App.User.CityInfo.TaxiServiceId, 1, true);
 
                 bool locationCheck = true;
 
                 // An order that is not yet finished opens the orders page, and the location search
                 // is skipped.
-                if (response2.Success && response2.HistoryItems.Count > 0)
+                if (historyResponse.Success && historyResponse.HistoryItems.Count > 0)
                 {
                     locationCheck = false;
                 }

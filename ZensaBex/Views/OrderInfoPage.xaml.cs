@@ -167,15 +167,15 @@ namespace ZensaBex.Views
                                         // than turning it north.
                                         if (response.Data.Location.Bearing != 0)
                                         {
-                                            var coordinateDone1 = new Animation(v => carPin.Rotation = (float)v, carPin.Rotation, response.Data.Location.Bearing);
-                                            animation.Add(0, 1, coordinateDone1);
+                                            var bearingAnimation = new Animation(v => carPin.Rotation = (float)v, carPin.Rotation, response.Data.Location.Bearing);
+                                            animation.Add(0, 1, bearingAnimation);
                                         }
                                         // Blends the car's stored position toward the reported
                                         // one. At v = 0.5 it is the midpoint of the two. The start
                                         // point is read from carPin on every frame, so it moves as
                                         // the animation runs.
-                                        var coordinateDone = new Animation(v => carPin.Position = new Position(v * response.Data.Location.Latitude + (1 - v) * carPin.Position.Latitude, v * response.Data.Location.Longitude + (1 - v) * carPin.Position.Longitude), 0, 1);
-                                        animation.Add(0, 1, coordinateDone);
+                                        var positionAnimation = new Animation(v => carPin.Position = new Position(v * response.Data.Location.Latitude + (1 - v) * carPin.Position.Latitude, v * response.Data.Location.Longitude + (1 - v) * carPin.Position.Longitude), 0, 1);
+                                        animation.Add(0, 1, positionAnimation);
                                         animation.Commit(this, "MoveCar2", 16, 1000, Easing.CubicInOut, async (v, c) =>
                                         {
                                             // Follows the car only if the user has not moved the
@@ -284,12 +284,12 @@ namespace ZensaBex.Views
                 var location = await Geolocation.GetLastKnownLocationAsync();
                 if (location != null)
                 {
-                    var currentPostion = new Position(location.Latitude, location.Longitude);
+                    var currentPosition = new Position(location.Latitude, location.Longitude);
 
                     map.MyLocationEnabled = true;
                     // Counts as a manual camera move, so car-follow pauses for 10 seconds.
                     lastMovedDateTime = DateTime.Now;
-                    await map.AnimateCamera(CameraUpdateFactory.NewCameraPosition(new CameraPosition(currentPostion, 18, 0)),
+                    await map.AnimateCamera(CameraUpdateFactory.NewCameraPosition(new CameraPosition(currentPosition, 18, 0)),
                         TimeSpan.FromSeconds(0.3));
                 }
             }

@@ -21,11 +21,11 @@ namespace ZensaBex.Views
         readonly PaymentsPageViewModel _paymentsVM;
         bool handledRedirect = false;
 
-        public PaymentFormPage(WebViewSource webViewSource, string orderOrTransactonId, PaymentsPageViewModel paymentsViewModel, PaymentProvider provider)
+        public PaymentFormPage(WebViewSource webViewSource, string orderOrTransactionId, PaymentsPageViewModel paymentsViewModel, PaymentProvider provider)
         {
             InitializeComponent();
             webView.Source = webViewSource;
-            _orderOrTransactionId = orderOrTransactonId;
+            _orderOrTransactionId = orderOrTransactionId;
             _paymentsVM = paymentsViewModel;
             _provider = provider;
         }

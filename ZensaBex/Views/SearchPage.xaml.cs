@@ -102,7 +102,7 @@ namespace ZensaBex.Views
         {
             SearchPageViewModel vm = (SearchPageViewModel)BindingContext;
             Point point = (Point)e.Item;
-            var prefs = Preferences.Get("language", "en");
+            var lang = Preferences.Get("language", "en");
             bool needStreetNumber = false;
 
             // A point that has settlement and street ids but no building number skips the place
@@ -113,7 +113,7 @@ namespace ZensaBex.Views
                 // used as it stands.
                 if (point.GoogleId != null)
                 {
-                    GooglePlaceResult placeResult = await App.ApiService.GetPlaceDetails(point.GoogleId,prefs, vm.SessionToken);
+                    GooglePlaceResult placeResult = await App.ApiService.GetPlaceDetails(point.GoogleId,lang, vm.SessionToken);
                     // With no details the stop has no coordinates, so the tap is dropped.
                     if (placeResult?.PlaceResult == null)
                         return;
