@@ -121,8 +121,7 @@ namespace ZensaBex.ViewModels
                     // Coordinates are sent as "lat,lng", for example "44.8,20.46", and the same
                     // session token is reused for every search on this page.
                     var result = await App.ApiService.GetGoogleResultsExact(searchTerms, lang, $"{lat},{lng}", SessionToken);
-                    List<Point> list = TransformGoogleResult(result);
-                    PlaceSearchResults = list;
+                    PlaceSearchResults = TransformGoogleResult(result);
                 }
             }
         }

@@ -107,7 +107,7 @@ namespace ZensaBex.ViewModels
         {
             // Deletion stays allowed only while more than one point remains, so the list can never
             // be emptied by deleting.
-            IsDeletable = Points.Count == 1 ? false : true;
+            IsDeletable = Points.Count != 1;
         }
 
         

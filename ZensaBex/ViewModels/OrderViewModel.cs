@@ -105,7 +105,7 @@ namespace ZensaBex.ViewModels
             {
                 // A stored token that no longer matches a saved card leaves the payment null,
                 // which is treated as cash.
-                var savedCard = (App.User.SavedCards).FirstOrDefault(x => x.PaymentToken == cardToken);
+                var savedCard = App.User.SavedCards.FirstOrDefault(x => x.PaymentToken == cardToken);
                 if (savedCard != null)
                 {
                     payment = new PaymentObject()

@@ -169,8 +169,7 @@ namespace ZensaBex.ViewModels
 
                     if (paymentServerObject != null)
                     {
-                        bool isPaymentUrlNotNull = PaymentSettings.PaymentUrl != null;
-                        if (isPaymentUrlNotNull)
+                        if (PaymentSettings.PaymentUrl != null)
                         {
                             UserDialogs.Instance.ShowLoading(LocalizationResourceManager.Current["PreparingPaymentForm"]);
                             

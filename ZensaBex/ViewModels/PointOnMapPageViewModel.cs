@@ -55,8 +55,7 @@ namespace ZensaBex.ViewModels
                         positions.Add(new Position(lat, lon));
                 }
                 var bounds = Bounds.FromPositions(positions);
-                CameraUpdate camera = CameraUpdateFactory.NewBounds(bounds, 60);
-                InitialPosition = camera;
+                InitialPosition = CameraUpdateFactory.NewBounds(bounds, 60);
             }
             else
             {

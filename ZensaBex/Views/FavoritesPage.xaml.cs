@@ -29,7 +29,7 @@ public partial class FavoritesPage : ContentPage, IQueryAttributable
         if (gotPage == "go")
         {
             var favoritesVM = BindingContext as FavoritesPageViewModel;
-            var id = query["id"].ToString();
+            var id = query["id"];
             if (lastPage == "AllPointsPage")
             {
                 // Coming from AllPointsPage puts the view model in edit mode for the point named

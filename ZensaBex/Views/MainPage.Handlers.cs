@@ -612,7 +612,7 @@ public partial class MainPage : ContentPage
     }
 
     //Change point tapped when point selected
-    private void ChangePointTapped(string? parameter)
+    private void ChangePointTapped(string parameter)
     {
         try
         {
@@ -649,7 +649,7 @@ public partial class MainPage : ContentPage
         {
             var points = MainVM.OrderVM.Points;
 
-            var p = map.GetScreenPoints(points.ToList());
+            map.GetScreenPoints(points.ToList());
 
             // Scales the map's end position to screen units, using height above the bottom padding
             // and lifting the pin by its own height so its tip marks the point.

@@ -50,8 +50,7 @@ namespace ZensaBex.Views
                 {
                     // The mm:ss format drops whole hours, so any hours are shown separately in
                     // AdditionalText.
-                    string str = countdown.ToString(@"mm\:ss");
-                    progressBar.Text = str;
+                    progressBar.Text = countdown.ToString(@"mm\:ss");
 
                     if ((int)countdown.TotalHours > 0)
                     {

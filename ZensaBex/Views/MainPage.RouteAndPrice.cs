@@ -82,8 +82,7 @@ namespace ZensaBex.Views
                         List<double> distances = new List<double>();
                         foreach (var city in Settings.Cities)
                         {
-                            var tempDistance = Location.CalculateDistance(location, city.Center.Latitude, city.Center.Longitude, DistanceUnits.Kilometers);
-                            distances.Add(tempDistance);
+                            distances.Add(Location.CalculateDistance(location, city.Center.Latitude, city.Center.Longitude, DistanceUnits.Kilometers));
                         }
                         // If even the closest city is over 50 km away, no single city is suggested
                         // and the user is sent to the city list.
