@@ -82,7 +82,7 @@ namespace ZensaBex
             {
                 await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
             }
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
 
                 await DependencyService.Get<IUpdateService>().UpdateApp();

@@ -13,7 +13,7 @@ namespace ZensaBex.Views
         {
             InitializeComponent();
             BindingContext = new ConfirmCodePageViewModel(tempCity, phone, password, name);
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 DependencyService.Get<ISmsRetrieverService>().StartListening();
             }

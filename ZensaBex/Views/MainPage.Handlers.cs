@@ -576,8 +576,7 @@ public partial class MainPage : ContentPage
     {
         // Snaps the slider to two decimals, e.g. 10.237 becomes 10.24; setting Value raises this
         // handler again with the rounded value.
-        double scaled = (Math.Round(e.NewValue / 0.01));
-        slider.Value = scaled * 0.01;
+        slider.Value = Math.Round(e.NewValue / Settings.RoundingValue) * Settings.RoundingValue;
     }
 
     //Favorite tab, tapped or first clicked (if empty)
