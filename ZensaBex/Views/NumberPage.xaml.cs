@@ -63,18 +63,18 @@ namespace ZensaBex.Views
             {
                 if (_allPointsVM != null)
                 {
-                    var pointsSession = _allPointsVM.Points;
+                    var points = _allPointsVM.Points;
                     if (MainVM.EditedPointName != null)
                     {
                         // FindIndex returns -1 when no point's Main equals EditedPointName, and
                         // RemoveAt(-1) then throws.
-                        int index = pointsSession.ToList().FindIndex(p => p.Main.Equals(MainVM.EditedPointName));
-                        pointsSession.RemoveAt(index);
-                        pointsSession.Insert(index, point);
+                        int index = points.ToList().FindIndex(p => p.Main.Equals(MainVM.EditedPointName));
+                        points.RemoveAt(index);
+                        points.Insert(index, point);
                     }
                     else
                     {
-                        pointsSession.Add(point);
+                        points.Add(point);
                     }
                     // The page below this one is removed first so that one pop returns two levels,
                     // skipping the page that led here.
